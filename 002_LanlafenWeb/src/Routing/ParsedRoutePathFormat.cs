@@ -1,0 +1,24 @@
+using Lanlafen.Utilities;
+
+namespace Lanlafen.Web.Routing
+{
+  internal class ParsedRoutePathFormat
+  {
+    public string ParentRouteParameter;
+    public string ChildRouteParameter;
+    public RouteFormatNode Body;
+
+    /// <summary>
+    /// Only a body that is plain text with no characters counts as empty. A missing body is not
+    /// empty.
+    /// </summary>
+    public bool IsEmpty {
+      get {
+        var pt = Body as RouteFormatPlainTextNode;
+        if (pt!=null && string.IsNullOrEmpty(pt.Text))
+          return true;
+        return false;
+      }
+    }
+  }
+}
