@@ -49,8 +49,8 @@ namespace Lanlafen.Utilities
     /// </returns>
     public static string GetExtension(string path)
     {
-      // Captures everything after the first dot of the last path segment, so "a\b.tar.gz" gives
-      // "tar.gz". A segment with no dot gives "", and a path ending in a slash gives "".
+      // Captures everything after the last dot of the last path segment, so "a\b.tar.gz" gives
+      // "gz". A segment with no dot gives "", and a path ending in a slash gives "".
       return System.Text.RegularExpressions.Regex.Match(path, @"[^\\\/]*\.([^\\\/]*)$").Groups[1].Value;
     }
 

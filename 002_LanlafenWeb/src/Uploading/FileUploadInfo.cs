@@ -13,7 +13,7 @@ namespace Lanlafen.Web.Uploading
     /// Only the byte count is wrapped for thread-safe access; the other properties are plain
     /// auto-properties. Counts are int, so sizes above 2,147,483,647 bytes do not fit.
     /// </summary>
-    private readonly ThreadSafeWrap<int> uploadedBytesWrap;
+    private ThreadSafeWrap<int> uploadedBytesWrap;
 
     /// <summary>
     /// Gets or sets uploaded bytes.
