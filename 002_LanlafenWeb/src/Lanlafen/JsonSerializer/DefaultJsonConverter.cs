@@ -406,6 +406,12 @@ namespace Lanlafen.JsonSerializer
       // The text is first parsed into a bool, DateTime, int, long, decimal, double or string. The
       // result is then handed to the target's TypeConverter.
       object convertedValue = ConvertValueToObject(token);
+      // A target that takes the parsed value as it is, such as object or DateTime, gets it
+      // directly, so a date keeps its milliseconds.
+      if (type.IsAssignableFrom(convertedValue.GetType())) {
+        convertedObject = convertedValue;
+        return true;
+      }
       TypeConverter converter = TypeDescriptor.GetConverter(type);
       
       // converter usually cannot convert to an IList
@@ -422,13 +428,6 @@ namespace Lanlafen.JsonSerializer
         convertedObject = converter.ConvertFromInvariantString(convertedString);
         return true;
       }
-      // Reached for targets whose converter takes neither source, such as object, which takes the
-      // parsed value as it is.
-      if (type.IsAssignableFrom(convertedValue.GetType())) {
-        convertedObject = convertedValue;
-        return true;
-      }
-
       throw new InvalidOperationException(
         string.Format(CultureInfo.CurrentCulture,
           "Cannot convert object to type '{0}'.",

@@ -3,13 +3,13 @@ using System;
 namespace Lanlafen.Web.Routing
 {
   /// <summary>
-  /// Forward-only cursor over a route format string; the Move methods never throw past either end
+  /// Forward-only cursor over a route format, a URL or JSON text; the Move methods never throw past either end
   /// and return null instead.
   /// </summary>
-  internal class RouteFormatString
+  internal class ParserInputString
   {
     internal int index; 
-    private readonly string value;
+    internal readonly string value;
 
     public void MoveToEnd()
     {
@@ -68,7 +68,7 @@ namespace Lanlafen.Web.Routing
       }
     }
 
-    public RouteFormatString(int index, string value)
+    public ParserInputString(int index, string value)
     {
       this.index = index;
       this.value = value;
