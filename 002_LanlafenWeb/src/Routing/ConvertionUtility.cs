@@ -11,7 +11,7 @@ namespace Lanlafen.Web.Routing
   /// <summary>
   /// A utility class for converting types.
   /// </summary>
-  public class ConvertionUtility
+  public static class ConvertionUtility
   {
     /// <summary>
     /// Convert value from <see cref="String"/> to <paramref name="targetType"/>
@@ -19,7 +19,7 @@ namespace Lanlafen.Web.Routing
     /// <param name="sourceValue">Value to convert</param>
     /// <param name="targetType">Destination value type</param>
     /// <returns>Converted value</returns>
-    public static object Convert(string sourceValue, Type targetType)
+    public static object Convert(this string sourceValue, Type targetType)
     {
       Type finalType = targetType;
       // Nullable targets get their underlying type, so an empty or null source yields null instead

@@ -1,0 +1,101 @@
+using System;
+using Lanlafen.Web.Routing;
+using Xunit;
+
+namespace Lanlafen.Tests
+{
+  public class RouterTests
+  {
+    public enum Sort
+    {
+      Name,
+      Price
+    }
+
+    public class Catalog
+    {
+      public string Section { get; set; }
+      public Product Child { get; set; }
+    }
+
+    public class Product
+    {
+      public int Id { get; set; }
+      public int? Page { get; set; }
+      public Sort Sort { get; set; }
+      public Catalog Parent { get; set; }
+    }
+
+    public class Tagged
+    {
+      public string[] Tags { get; set; }
+    }
+
+    private static Router CreateRouter()
+    {
+      var configuration = new RouterConfiguration();
+      var catalog = new Route<Catalog>("catalog/{Section}//{Child}");
+      catalog.ChildRoutes.Add(new Route<Product>("{Parent}//product/{Id}?page={Page}&sort={Sort}"));
+      configuration.Routes.Add(catalog);
+      configuration.Routes.Add(new Route("tags(/{Tags})+", typeof (Tagged)));
+      return new Router(configuration);
+    }
+
+    [Fact]
+    public void NestedUrlResolvesIntoLinkedTargets()
+    {
+      ResolvedRoute route;
+      Assert.True(CreateRouter().Resolve("/Catalog/books//product/42/?page=3&sort=Price", out route));
+      Assert.Equal(2, route.Path.Length);
+      var catalog = Assert.IsType<Catalog>(route.Path[0].Target);
+      var product = Assert.IsType<Product>(route.Path[1].Target);
+      Assert.Equal("books", catalog.Section);
+      Assert.Equal(42, product.Id);
+      Assert.Equal(3, product.Page);
+      Assert.Equal(Sort.Price, product.Sort);
+      Assert.Same(product, catalog.Child);
+      Assert.Same(catalog, product.Parent);
+
+      var onlyCatalog = Assert.IsType<Catalog>(CreateRouter().Resolve("catalog/music"));
+      Assert.Equal("music", onlyCatalog.Section);
+      Assert.Null(onlyCatalog.Child);
+    }
+
+    [Fact]
+    public void ArrayParameterTakesEveryRepetition()
+    {
+      var router = CreateRouter();
+      var tagged = Assert.IsType<Tagged>(router.Resolve("tags/red/green/blue"));
+      Assert.Equal(new[] {"red", "green", "blue"}, tagged.Tags);
+      Assert.Equal("tags/x/y", router.GetUrl(new Tagged {Tags = new[] {"x", "y"}}));
+    }
+
+    [Fact]
+    public void UrlOfChildTargetHasParentSegmentsThenQuery()
+    {
+      var product = new Product {Id = 7, Page = 2, Sort = Sort.Price, Parent = new Catalog {Section = "toys"}};
+      Assert.Equal("catalog/toys/product/7?page=2&sort=Price", CreateRouter().GetUrl(product));
+      Assert.Equal("catalog/toys/product/8?sort=Name",
+        CreateRouter().GetUrl(new Product {Id = 8, Parent = new Catalog {Section = "toys"}}));
+    }
+
+    [Fact]
+    public void UrlThatMatchesNoRouteGivesNothing()
+    {
+      ResolvedRoute route;
+      var router = CreateRouter();
+      Assert.False(router.Resolve("shop/books", out route));
+      Assert.Null(route);
+      Assert.Null(router.Resolve("tags"));
+    }
+
+    [Fact]
+    public void FormatNamingMissingPropertyIsRefusedAtBuild()
+    {
+      var configuration = new RouterConfiguration();
+      configuration.Routes.Add(new Route<Catalog>("catalog/{Shelf}"));
+      var error = Assert.Throws<InvalidOperationException>(() => new Router(configuration));
+      Assert.Contains("Shelf", error.Message);
+    }
+  }
+}
