@@ -1,0 +1,9 @@
+namespace Lanlafen.Web.Controls
+{
+  /// <summary>
+  /// The config of a command argument.
+  /// </summary>
+  public class CommandArgumentConfig : Config
+  {
+  }
+}

@@ -1,0 +1,119 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Web;
+using System.Web.Hosting;
+
+namespace Lanlafen.Tests
+{
+  /// <summary>
+  /// Serves pages of a site folder in-process through ASP.NET (HOST.md). The site gets this
+  /// folder's assemblies in its bin and the pages a test writes.
+  /// </summary>
+  public class AspNetHost : MarshalByRefObject
+  {
+    private string cookie;
+
+    public static AspNetHost Create(string webConfig, params string[] namesAndPages)
+    {
+      string site = Path.Combine(Path.GetTempPath(), "lanlafen-site-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(Path.Combine(site, "bin"));
+      Directory.CreateDirectory(Path.Combine(site, "tmp"));
+      Environment.SetEnvironmentVariable("TMPDIR", Path.Combine(site, "tmp"));
+      foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+        File.Copy(dll, Path.Combine(site, "bin", Path.GetFileName(dll)));
+      File.WriteAllText(Path.Combine(site, "web.config"), webConfig ?? "<configuration/>");
+      for (int i = 0; i < namesAndPages.Length; i += 2)
+        File.WriteAllText(Path.Combine(site, namesAndPages[i]), namesAndPages[i + 1]);
+      return (AspNetHost) ApplicationHost.CreateApplicationHost(typeof (AspNetHost), "/", site);
+    }
+
+    public string Get(string page, string query = "")
+    {
+      return Send(new Request(this, page, query, null));
+    }
+
+    /// <summary>
+    /// Posts the form fields, given url-encoded, with the session cookie of earlier responses.
+    /// </summary>
+    public string Post(string page, string form, string userAgent = null)
+    {
+      return Send(new Request(this, page, "", form) {UserAgent = userAgent});
+    }
+
+    private string Send(Request request)
+    {
+      HttpRuntime.ProcessRequest(request);
+      request.Output.Flush();
+      return request.Output.ToString();
+    }
+
+    public override object InitializeLifetimeService()
+    {
+      return null;
+    }
+
+    private class Request : SimpleWorkerRequest
+    {
+      private readonly AspNetHost host;
+      private readonly byte[] body;
+      public readonly StringWriter Output;
+      public string UserAgent;
+
+      public override string GetHttpVerbName()
+      {
+        return body == null ? "GET" : "POST";
+      }
+
+      public override string GetKnownRequestHeader(int index)
+      {
+        if (index == HeaderCookie)
+          return host.cookie;
+        if (index == HeaderUserAgent && UserAgent != null)
+          return UserAgent;
+        if (body != null && index == HeaderContentType)
+          return "application/x-www-form-urlencoded; charset=utf-8";
+        if (body != null && index == HeaderContentLength)
+          return body.Length.ToString();
+        return base.GetKnownRequestHeader(index);
+      }
+
+      public override byte[] GetPreloadedEntityBody()
+      {
+        return body;
+      }
+
+      public override bool IsEntireEntityBodyIsPreloaded()
+      {
+        return body != null;
+      }
+
+      public override void SendKnownResponseHeader(int index, string value)
+      {
+        if (index == HeaderSetCookie)
+          host.cookie = value.Split(';')[0];
+        base.SendKnownResponseHeader(index, value);
+      }
+
+      public override void SendUnknownResponseHeader(string name, string value)
+      {
+        if (string.Equals(name, "Set-Cookie", StringComparison.OrdinalIgnoreCase))
+          host.cookie = value.Split(';')[0];
+        base.SendUnknownResponseHeader(name, value);
+      }
+
+      public Request(AspNetHost host, string page, string query, string form)
+        : this(host, page, query, form == null ? null : Encoding.UTF8.GetBytes(form), new StringWriter())
+      {
+      }
+
+      private Request(AspNetHost host, string page, string query, byte[] body, StringWriter output)
+        : base(page, query, output)
+      {
+        this.host = host;
+        this.body = body;
+        Output = output;
+      }
+    }
+  }
+}
