@@ -1,4 +1,12 @@
 <%@ Page Language="C#" %>
+<script runat="server">
+  void Refresh_Click(object sender, EventArgs e)
+  {
+    int count = (int) (ViewState["count"] ?? 0) + 1;
+    ViewState["count"] = count;
+    Counter.Text = "Refreshed " + count + " times";
+  }
+</script>
 <!DOCTYPE html>
 <html>
 <head runat="server">
@@ -7,11 +15,17 @@
 <body>
   <form id="form1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
-    <lf:JsManager ID="JsManager1" runat="server" />
+    <lf:JsManager ID="JsManager1" runat="server" RenderMode="Reference" />
     <lf:StateManager ID="StateManager1" runat="server" />
     <lf:UpdateManager ID="UpdateManager1" runat="server" />
     <lf:CssManager ID="CssManager1" runat="server" />
     <p>A label written by its client object: <ex:Label ID="Hello" runat="server" Text="Hello from Lanlafen" /></p>
+    <lf:UpdatePanel ID="Panel" runat="server">
+      <ContentTemplate>
+        <p>A partial update: <ex:Label ID="Counter" runat="server" Text="Not refreshed" />
+          <asp:Button ID="Refresh" runat="server" Text="Refresh" OnClick="Refresh_Click" /></p>
+      </ContentTemplate>
+    </lf:UpdatePanel>
   </form>
 </body>
 </html>

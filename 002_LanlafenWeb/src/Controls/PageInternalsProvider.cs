@@ -95,7 +95,20 @@ namespace Lanlafen.Web.Controls
       }
       catch {
       }
-
+      // Mono's ScriptManager has no PageRequestManager; it keeps the same facts in fields of its own.
+      if (allUpdatePanelsGetter==null) {
+        try {
+          const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+          Func<object, object> updatePanelsGetter = ReflectionUtility.CreateFieldGetter(typeof (System.Web.UI.ScriptManager).GetField("_updatePanels", flags));
+          Func<object, object> panelToRefreshGetter = ReflectionUtility.CreateFieldGetter(typeof (System.Web.UI.ScriptManager).GetField("_panelToRefreshID", flags));
+          allUpdatePanelsGetter = arg => updatePanelsGetter.Invoke(arg) as List<System.Web.UI.UpdatePanel>;
+          getUpdatePanelRequiringUpdate = arg => panelToRefreshGetter.Invoke(arg) as string;
+          updatePanelRequiresUpdateGetter = ReflectionUtility.CreatePropertyGetter<System.Web.UI.UpdatePanel, bool>(
+            typeof (System.Web.UI.UpdatePanel).GetProperty("RequiresUpdate", flags));
+        }
+        catch {
+        }
+      }
     }
   }
 }
