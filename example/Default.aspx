@@ -20,6 +20,15 @@
     <lf:UpdateManager ID="UpdateManager1" runat="server" />
     <lf:CssManager ID="CssManager1" runat="server" />
     <p>A label written by its client object: <ex:Label ID="Hello" runat="server" Text="Hello from Lanlafen" /></p>
+    <p>A command run with its constant arguments: <span id="CommandOutput"></span></p>
+    <ex:ShowCommand ID="Show" runat="server">
+      <CommandConfig>
+        <Arguments>
+          <lf:ConstCommandArgument ID="First" runat="server"><ConstCommandArgumentConfig Value="one" /></lf:ConstCommandArgument>
+          <lf:ConstCommandArgument ID="Second" runat="server"><ConstCommandArgumentConfig Value="two" /></lf:ConstCommandArgument>
+        </Arguments>
+      </CommandConfig>
+    </ex:ShowCommand>
     <lf:UpdatePanel ID="Panel" runat="server">
       <ContentTemplate>
         <p>A partial update: <ex:Label ID="Counter" runat="server" Text="Not refreshed" />

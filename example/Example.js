@@ -7,4 +7,7 @@ Example.Label = function (id, config) {
 Example.Label.prototype.show = function () {
   document.getElementById(this.id).innerHTML = this.text;
 };
+Example.show = function () {
+  document.getElementById("CommandOutput").innerHTML = Array.prototype.join.call(arguments, " + ");
+};
 if (typeof(Sys) !== "undefined") Sys.Application.notifyScriptLoaded();

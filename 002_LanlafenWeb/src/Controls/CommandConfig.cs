@@ -21,7 +21,9 @@ namespace Lanlafen.Web.Controls
     public CommandConfig()
       : base()
     {
-      var items = new ControlCollection(this);
+      // The arguments are the config's own child controls, so that they take part in the page's
+      // life cycle and render their client objects.
+      var items = Controls;
       Set(argumentsProperty, items);
     }
   }
