@@ -89,7 +89,7 @@ namespace Lanlafen.Web
     {
       base.OnRender(section);
       if (UpdateManager.IsDestroying(this))
-        Js.Native("delete window.{0}", Js.Const(ClientID));
+        Js.Native("delete window.{0}", Js.NativeExpression(ClientID));
     }
   }
 }

@@ -13,8 +13,10 @@ namespace Lanlafen.Tests
     private const string Page = @"<%@ Page Language='C#' %>
 <%@ Register Assembly='Lanlafen.Tests' Namespace='Lanlafen.Tests' TagPrefix='t' %>
 <%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web.Controls' TagPrefix='lf' %>
+<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web' TagPrefix='lf' %>
 <script runat='server'>
-void Refresh_Click(object sender, EventArgs e) { UpdateManager1.Destroy(InRight); }
+void Page_Init(object sender, EventArgs e) { RightProxy.Target = InRight; }
+void Refresh_Click(object sender, EventArgs e) { UpdateManager1.Destroy(Right); }
 </script>
 <html><head runat='server'><title>t</title></head><body><form id='form1' runat='server'>
 <asp:ScriptManager ID='ScriptManager1' runat='server' />
@@ -24,7 +26,7 @@ void Refresh_Click(object sender, EventArgs e) { UpdateManager1.Destroy(InRight)
 <lf:UpdatePanel ID='Left' runat='server'><ContentTemplate>
 <t:Widget ID='InLeft' runat='server' /><asp:Button ID='Refresh' runat='server' Text='Go' OnClick='Refresh_Click' />
 </ContentTemplate></lf:UpdatePanel>
-<lf:UpdatePanel ID='Right' runat='server'><ContentTemplate><t:Widget ID='InRight' runat='server' /></ContentTemplate></lf:UpdatePanel>
+<lf:UpdatePanel ID='Right' runat='server'><ContentTemplate><t:Widget ID='InRight' runat='server' /><lf:Proxy ID='RightProxy' runat='server' /></ContentTemplate></lf:UpdatePanel>
 </form></body></html>";
 
     private static string AsyncPostBack(AspNetHost host, string page)
@@ -44,7 +46,7 @@ void Refresh_Click(object sender, EventArgs e) { UpdateManager1.Destroy(InRight)
       Assert.Contains("|updatePanel|Left|", delta);
       Assert.DoesNotContain("|updatePanel|Right|", delta);
       Assert.Contains("Lanlafen.Utils.OnReady(function(){" +
-        "Lanlafen.StateManager.destroy(\"InRight\");" +
+        "Lanlafen.StateManager.destroy(\"InRight\");Lanlafen.StateManager.destroy(\"RightProxy\");delete window.RightProxy;" +
         "{Lanlafen.StateManager.set(\"InLeft\",\"instance\",new Widget(\"InLeft\"));};" +
         "{Lanlafen.StateManager.get(\"InLeft\",\"instance\").init();};});", delta);
       Assert.DoesNotContain("new Widget(\"InRight\")", delta);
@@ -55,7 +57,8 @@ void Refresh_Click(object sender, EventArgs e) { UpdateManager1.Destroy(InRight)
       Assert.DoesNotContain("new Widget(", delta);
       string script = host.Get("JsManagerScripts.axd", "script_id=" + id);
       Assert.StartsWith("Lanlafen.Utils.OnStart(function(){});Lanlafen.Utils.OnReady(function(){" +
-        "Lanlafen.StateManager.destroy(\"InRight\");{Lanlafen.StateManager.set(\"InLeft\"", script);
+        "Lanlafen.StateManager.destroy(\"InRight\");Lanlafen.StateManager.destroy(\"RightProxy\");delete window.RightProxy;" +
+        "{Lanlafen.StateManager.set(\"InLeft\"", script);
       Assert.Equal("", host.Get("JsManagerScripts.axd", "script_id=unknown"));
     }
   }

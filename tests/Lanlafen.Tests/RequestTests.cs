@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.UI;
+using Lanlafen.Web.Controls;
+using Xunit;
+
+namespace Lanlafen.Tests
+{
+  /// <summary>
+  /// A control of the test's own whose method the client calls.
+  /// </summary>
+  public class Describer : Control
+  {
+    public string Describe(int count, List<string> names, Request request)
+    {
+      return count + ":" + string.Join(",", names) + ":" + request.RequestID;
+    }
+  }
+
+  public class RequestTests
+  {
+    private const string Page = @"<%@ Page Language='C#' %>
+<%@ Register Assembly='Lanlafen.Tests' Namespace='Lanlafen.Tests' TagPrefix='t' %>
+<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web.Controls' TagPrefix='lf' %>
+<html><head runat='server'><title>t</title></head><body><form id='form1' runat='server'>
+<asp:ScriptManager ID='ScriptManager1' runat='server' />
+<lf:JsManager ID='JsManager1' runat='server' />
+<lf:StateManager ID='StateManager1' runat='server' />
+<lf:UpdateManager ID='UpdateManager1' runat='server' />
+<lf:RequestManager ID='RequestManager1' runat='server' />
+<t:Describer ID='Target' runat='server' />
+</form></body></html>";
+
+    /// <summary>
+    /// Posts the requests as the client script does: a JSON list of dictionaries whose values are
+    /// JSON texts, HTML-encoded, in the hidden field, through the hidden button.
+    /// </summary>
+    private static string PostRequests(string requests)
+    {
+      var host = AspNetHost.Create(null, "Default.aspx", Page);
+      string form = "ScriptManager1=RequestManager1UPDPANEL%7CUPDATEBUTTON&__ASYNCPOST=true&UPDATEBUTTON=&RequestManager1-Command=" +
+        HttpUtility.UrlEncode(HttpUtility.HtmlEncode(requests));
+      foreach (Match field in Regex.Matches(host.Get("Default.aspx"), "<input type=\"hidden\" name=\"(\\w+)\" id=\"\\w+\" value=\"([^\"]*)\""))
+        form += "&" + field.Groups[1].Value + "=" + HttpUtility.UrlEncode(field.Groups[2].Value);
+      return host.Post("Default.aspx", form);
+    }
+
+    [Fact]
+    public void PostedRequestInvokesTheMethodAndCallsBack()
+    {
+      string delta = PostRequests("[{\"target\":\"\\\"control\\\"\",\"requestID\":\"\\\"r7\\\"\",\"UniqueID\":\"\\\"Target\\\"\"," +
+        "\"MethodName\":\"\\\"Describe\\\"\",\"Argument0\":\"3\",\"Argument1\":\"[\\\"a<b\\\",\\\"c\\\"]\"}]");
+      Assert.Contains("Lanlafen.Utils.OnReady(function(){" +
+        "var v0=Lanlafen.RequestManager.Instance.getRequest(\"r7\").options.methodCallback;if(v0){v0(\"3:a\\u003cb,c:r7\");};", delta);
+    }
+
+    [Fact]
+    public void RequestForMissingControlFails()
+    {
+      string delta = PostRequests("[{\"target\":\"\\\"control\\\"\",\"requestID\":\"\\\"r1\\\"\",\"UniqueID\":\"\\\"Nowhere\\\"\"," +
+        "\"MethodName\":\"\\\"Describe\\\"\"}]");
+      Assert.Contains("Request processing failed : Control 'Nowhere' is not found", HttpUtility.HtmlDecode(delta));
+      Assert.DoesNotContain("getRequest", delta);
+    }
+  }
+}
