@@ -12,11 +12,12 @@ namespace Lanlafen.Tests
   /// </summary>
   public class AspNetHost : MarshalByRefObject
   {
+    private static readonly string tempPath = Path.GetTempPath();
     private string cookie;
 
     public static AspNetHost Create(string webConfig, params string[] namesAndPages)
     {
-      string site = Path.Combine(Path.GetTempPath(), "lanlafen-site-" + Guid.NewGuid().ToString("N"));
+      string site = Path.Combine(tempPath, "lanlafen-site-" + Guid.NewGuid().ToString("N"));
       Directory.CreateDirectory(Path.Combine(site, "bin"));
       Directory.CreateDirectory(Path.Combine(site, "tmp"));
       Environment.SetEnvironmentVariable("TMPDIR", Path.Combine(site, "tmp"));
