@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Hosting;
 
@@ -29,6 +30,38 @@ namespace Lanlafen.Tests
       return (AspNetHost) ApplicationHost.CreateApplicationHost(typeof (AspNetHost), "/", site);
     }
 
+    /// <summary>
+    /// A test page: the tag prefixes t (this assembly) and lf (Lanlafen.Web), the server script,
+    /// then a form with a ScriptManager, the JsManager, a StateManager and an UpdateManager.
+    /// </summary>
+    public static string Page(string body, string script = "", string jsManagerAttributes = "")
+    {
+      return "<%@ Page Language='C#' %>\n" +
+        "<%@ Register Assembly='Lanlafen.Tests' Namespace='Lanlafen.Tests' TagPrefix='t' %>\n" +
+        "<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web.Controls' TagPrefix='lf' %>\n" +
+        "<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web.Forms.UI' TagPrefix='lf' %>\n" +
+        "<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web' TagPrefix='lf' %>\n" +
+        "<%@ Import Namespace='Lanlafen.Web.Controls' %>\n" +
+        "<script runat='server'>" + script + "</script>\n" +
+        "<html><head runat='server'><title>t</title></head><body><form id='form1' runat='server'>\n" +
+        "<asp:ScriptManager ID='ScriptManager1' runat='server' />\n" +
+        "<lf:JsManager ID='JsManager1' runat='server' " + jsManagerAttributes + "/>\n" +
+        "<lf:StateManager ID='StateManager1' runat='server' />\n" +
+        "<lf:UpdateManager ID='UpdateManager1' runat='server' />\n" + body + "\n</form></body></html>";
+    }
+
+    /// <summary>
+    /// Loads the page, then posts it back asynchronously with its hidden fields and the given
+    /// url-encoded fields.
+    /// </summary>
+    public string AsyncPostBack(string page, string fields)
+    {
+      string form = fields + "&__ASYNCPOST=true";
+      foreach (Match field in Regex.Matches(Get(page), "<input type=\"hidden\" name=\"(\\w+)\" id=\"\\w+\" value=\"([^\"]*)\""))
+        form += "&" + field.Groups[1].Value + "=" + HttpUtility.UrlEncode(field.Groups[2].Value);
+      return Post(page, form);
+    }
+
     public string Get(string page, string query = "")
     {
       return Send(new Request(this, page, query, null));
@@ -37,9 +70,9 @@ namespace Lanlafen.Tests
     /// <summary>
     /// Posts the form fields, given url-encoded, with the session cookie of earlier responses.
     /// </summary>
-    public string Post(string page, string form, string userAgent = null)
+    public string Post(string page, string form)
     {
-      return Send(new Request(this, page, "", form) {UserAgent = userAgent});
+      return Send(new Request(this, page, "", form));
     }
 
     private string Send(Request request)
@@ -59,7 +92,6 @@ namespace Lanlafen.Tests
       private readonly AspNetHost host;
       private readonly byte[] body;
       public readonly StringWriter Output;
-      public string UserAgent;
 
       public override string GetHttpVerbName()
       {
@@ -70,8 +102,6 @@ namespace Lanlafen.Tests
       {
         if (index == HeaderCookie)
           return host.cookie;
-        if (index == HeaderUserAgent && UserAgent != null)
-          return UserAgent;
         if (body != null && index == HeaderContentType)
           return "application/x-www-form-urlencoded; charset=utf-8";
         if (body != null && index == HeaderContentLength)

@@ -44,24 +44,10 @@ namespace Lanlafen.Tests
 
   public class ConfigTests
   {
-    private const string Head = @"<%@ Page Language='C#' %>
-<%@ Register Assembly='Lanlafen.Tests' Namespace='Lanlafen.Tests' TagPrefix='t' %>
-<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web.Controls' TagPrefix='lf' %>
-<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web.Forms.UI' TagPrefix='lf' %>
-<%@ Import Namespace='Lanlafen.Web.Controls' %>
-<html><head runat='server'><title>t</title></head><body><form id='form1' runat='server'>
-<asp:ScriptManager ID='ScriptManager1' runat='server' />
-<lf:JsManager ID='JsManager1' runat='server' />
-<lf:StateManager ID='StateManager1' runat='server' />
-<lf:UpdateManager ID='UpdateManager1' runat='server' />
-";
-
     [Fact]
     public void ConfigRendersEachKindOfProperty()
     {
-      string page = Head + @"<t:Gadget ID='A' runat='server' /><t:Gadget ID='B' runat='server' />
-</form></body></html>
-<script runat='server'>
+      string page = AspNetHost.Page("<t:Gadget ID='A' runat='server' /><t:Gadget ID='B' runat='server' />", @"
 void Page_Load(object sender, EventArgs e)
 {
   var config = A.Config;
@@ -77,7 +63,7 @@ void Page_Load(object sender, EventArgs e)
   config.SetArray(Gadget.Sizes, new Lanlafen.Utilities.Collection<ArrayItem<int>> {
     new ArrayItem<int> {Value = 1}, new ArrayItem<int> {Value = 2}});
 }
-</script>";
+");
       string html = AspNetHost.Create(null, "Default.aspx", page).Get("Default.aspx");
       Assert.Contains("{Lanlafen.StateManager.set(\"B\",\"instance\",new Gadget({}));" +
         "Lanlafen.StateManager.set(\"A\",\"instance\",new Gadget({title:\"a \\\"title\\\"\",mode:\"wide\"," +
@@ -87,11 +73,10 @@ void Page_Load(object sender, EventArgs e)
     [Fact]
     public void CommandRendersItsConstArgumentsFromMarkup()
     {
-      string page = Head + @"<t:Alert ID='Cmd' runat='server'><CommandConfig><Arguments>
+      string page = AspNetHost.Page(@"<t:Alert ID='Cmd' runat='server'><CommandConfig><Arguments>
 <lf:ConstCommandArgument ID='First' runat='server'><ConstCommandArgumentConfig Value='one' /></lf:ConstCommandArgument>
 <lf:ConstCommandArgument ID='Second' runat='server'><ConstCommandArgumentConfig Value='two' /></lf:ConstCommandArgument>
-</Arguments></CommandConfig></t:Alert>
-</form></body></html>";
+</Arguments></CommandConfig></t:Alert>");
       string html = AspNetHost.Create(null, "Default.aspx", page).Get("Default.aspx");
       Assert.Contains("{Lanlafen.StateManager.set(\"First\",\"instance\",new Lanlafen.ConstCommandArgument({value:\"one\"}));" +
         "Lanlafen.StateManager.set(\"Second\",\"instance\",new Lanlafen.ConstCommandArgument({value:\"two\"}));" +

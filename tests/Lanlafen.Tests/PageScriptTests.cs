@@ -37,22 +37,11 @@ namespace Lanlafen.Tests
 
   public class PageScriptTests
   {
-    private const string Page = @"<%@ Page Language='C#' %>
-<%@ Register Assembly='Lanlafen.Tests' Namespace='Lanlafen.Tests' TagPrefix='t' %>
-<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web.Controls' TagPrefix='lf' %>
-<html><head runat='server'><title>t</title></head><body><form id='form1' runat='server'>
-<asp:ScriptManager ID='ScriptManager1' runat='server' />
-<lf:JsManager ID='JsManager1' runat='server' />
-<lf:StateManager ID='StateManager1' runat='server' />
-<lf:UpdateManager ID='UpdateManager1' runat='server' />
-<lf:CssManager ID='CssManager1' runat='server' />
-<t:Widget ID='First' runat='server' /><t:Widget ID='Second' runat='server' />
-</form></body></html>";
-
     [Fact]
     public void FullLoadRendersScriptsInOrderAndOneStartupScript()
     {
-      var host = AspNetHost.Create(null, "Default.aspx", Page);
+      var host = AspNetHost.Create(null, "Default.aspx", AspNetHost.Page(
+        "<lf:CssManager ID='CssManager1' runat='server' /><t:Widget ID='First' runat='server' /><t:Widget ID='Second' runat='server' />"));
       string html = host.Get("Default.aspx");
       var scripts = new List<string>();
       foreach (Match source in Regex.Matches(html, "<script src=\"([^\"]*)\" type=\"text/javascript\"></script>\n")) {

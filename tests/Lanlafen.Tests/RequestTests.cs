@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.UI;
 using Lanlafen.Web.Controls;
@@ -20,30 +19,16 @@ namespace Lanlafen.Tests
 
   public class RequestTests
   {
-    private const string Page = @"<%@ Page Language='C#' %>
-<%@ Register Assembly='Lanlafen.Tests' Namespace='Lanlafen.Tests' TagPrefix='t' %>
-<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web.Controls' TagPrefix='lf' %>
-<html><head runat='server'><title>t</title></head><body><form id='form1' runat='server'>
-<asp:ScriptManager ID='ScriptManager1' runat='server' />
-<lf:JsManager ID='JsManager1' runat='server' />
-<lf:StateManager ID='StateManager1' runat='server' />
-<lf:UpdateManager ID='UpdateManager1' runat='server' />
-<lf:RequestManager ID='RequestManager1' runat='server' />
-<t:Describer ID='Target' runat='server' />
-</form></body></html>";
-
     /// <summary>
     /// Posts the requests as the client script does: a JSON list of dictionaries whose values are
     /// JSON texts, HTML-encoded, in the hidden field, through the hidden button.
     /// </summary>
     private static string PostRequests(string requests)
     {
-      var host = AspNetHost.Create(null, "Default.aspx", Page);
-      string form = "ScriptManager1=RequestManager1UPDPANEL%7CUPDATEBUTTON&__ASYNCPOST=true&UPDATEBUTTON=&RequestManager1-Command=" +
-        HttpUtility.UrlEncode(HttpUtility.HtmlEncode(requests));
-      foreach (Match field in Regex.Matches(host.Get("Default.aspx"), "<input type=\"hidden\" name=\"(\\w+)\" id=\"\\w+\" value=\"([^\"]*)\""))
-        form += "&" + field.Groups[1].Value + "=" + HttpUtility.UrlEncode(field.Groups[2].Value);
-      return host.Post("Default.aspx", form);
+      var host = AspNetHost.Create(null, "Default.aspx", AspNetHost.Page(
+        "<lf:RequestManager ID='RequestManager1' runat='server' /><t:Describer ID='Target' runat='server' />"));
+      return host.AsyncPostBack("Default.aspx", "ScriptManager1=RequestManager1UPDPANEL%7CUPDATEBUTTON&UPDATEBUTTON=" +
+        "&RequestManager1-Command=" + HttpUtility.UrlEncode(HttpUtility.HtmlEncode(requests)));
     }
 
     [Fact]
