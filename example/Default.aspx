@@ -20,6 +20,7 @@
 <body>
   <form id="form1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
+    <div id="Top"><lf:ScriptsContainer ID="Scripts" runat="server" /></div>
     <lf:JsManager ID="JsManager1" runat="server" RenderMode="Reference" />
     <lf:StateManager ID="StateManager1" runat="server" />
     <lf:UpdateManager ID="UpdateManager1" runat="server" />

@@ -41,6 +41,7 @@ namespace Lanlafen.Tests
         "<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web.Controls' TagPrefix='lf' %>\n" +
         "<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web.Forms.UI' TagPrefix='lf' %>\n" +
         "<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web' TagPrefix='lf' %>\n" +
+        "<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web.Deployment' TagPrefix='lf' %>\n" +
         "<%@ Import Namespace='Lanlafen.Web.Controls' %>\n" +
         "<script runat='server'>" + script + "</script>\n" +
         "<html><head runat='server'><title>t</title></head><body><form id='form1' runat='server'>\n" +

@@ -37,12 +37,14 @@ namespace Lanlafen.Tests
 
   public class PageScriptTests
   {
-    [Fact]
-    public void FullLoadRendersScriptsInOrderAndOneStartupScript()
+    private const string Widgets = "<t:Widget ID='First' runat='server' /><t:Widget ID='Second' runat='server' />";
+
+    /// <summary>
+    /// The page's script references in order: the library's by the object each defines, the
+    /// page's by path, leaving out ASP.NET's own.
+    /// </summary>
+    private static List<string> Scripts(AspNetHost host, string html)
     {
-      var host = AspNetHost.Create(null, "Default.aspx", AspNetHost.Page(
-        "<lf:CssManager ID='CssManager1' runat='server' /><t:Widget ID='First' runat='server' /><t:Widget ID='Second' runat='server' />"));
-      string html = host.Get("Default.aspx");
       var scripts = new List<string>();
       foreach (Match source in Regex.Matches(html, "<script src=\"([^\"]*)\" type=\"text/javascript\"></script>\n")) {
         string[] url = source.Groups[1].Value.Split('?');
@@ -50,8 +52,16 @@ namespace Lanlafen.Tests
           : Regex.Match(host.Get("WebResource.axd", url[1]), @"Lanlafen\.\w+ = |Sys\.Browser\.WebKit").Value);
       }
       scripts.RemoveAll(script => script == "" || script == "/ScriptResource.axd");
+      return scripts;
+    }
+
+    [Fact]
+    public void FullLoadRendersScriptsInOrderAndOneStartupScript()
+    {
+      var host = AspNetHost.Create(null, "Default.aspx", AspNetHost.Page("<lf:CssManager ID='CssManager1' runat='server' />" + Widgets));
+      string html = host.Get("Default.aspx");
       Assert.Equal(new[] {"Lanlafen.Utils = ", "Sys.Browser.WebKit", "/lib.js", "Lanlafen.Request = ",
-        "Lanlafen.StateManager = ", "/widget.js"}, scripts);
+        "Lanlafen.StateManager = ", "/widget.js"}, Scripts(host, html));
       Assert.Contains("Lanlafen.Utils.emptyImageUrl='/WebResource.axd?d=", html);
       Assert.Contains(
         "Lanlafen.Utils.OnStart(function(){});Lanlafen.Utils.OnReady(function(){{" +
@@ -59,6 +69,17 @@ namespace Lanlafen.Tests
         "Lanlafen.StateManager.set(\"Second\",\"instance\",new Widget(\"Second\"));};{" +
         "Lanlafen.StateManager.get(\"First\",\"instance\").init();" +
         "Lanlafen.StateManager.get(\"Second\",\"instance\").init();};});", html);
+    }
+
+    [Fact]
+    public void PagesScriptsContainerReceivesTheScriptReferences()
+    {
+      var host = AspNetHost.Create(null, "Plain.aspx", AspNetHost.Page(Widgets),
+        "Contained.aspx", AspNetHost.Page("<div id='Top'><lf:ScriptsContainer ID='Scripts' runat='server' /></div>" + Widgets));
+      string html = host.Get("Contained.aspx");
+      int top = html.IndexOf("<div id='Top'>"), end = html.IndexOf("</div>", top);
+      Assert.Equal(Scripts(host, host.Get("Plain.aspx")), Scripts(host, html.Substring(top, end - top)));
+      Assert.Empty(Scripts(host, html.Remove(top, end - top)));
     }
   }
 }

@@ -12,11 +12,17 @@ namespace Lanlafen.Tests
     private static readonly string Page = AspNetHost.Page(@"
 <lf:UpdatePanel ID='Left' runat='server'><ContentTemplate>
 <t:Widget ID='InLeft' runat='server' /><asp:Button ID='Refresh' runat='server' Text='Go' OnClick='Refresh_Click' />
+<asp:Button ID='Ensure' runat='server' Text='Go' OnClick='Ensure_Click' /><asp:Literal ID='Optimized' runat='server' />
 </ContentTemplate></lf:UpdatePanel>
-<lf:UpdatePanel ID='Right' runat='server'><ContentTemplate><t:Widget ID='InRight' runat='server' /><lf:Proxy ID='RightProxy' runat='server' /></ContentTemplate></lf:UpdatePanel>",
+<lf:UpdatePanel ID='Right' runat='server'><ContentTemplate><t:Widget ID='InRight' runat='server' /><lf:Proxy ID='RightProxy' runat='server' /></ContentTemplate></lf:UpdatePanel>
+<t:Widget ID='Outside' runat='server' /><lf:AjaxOptimizationControl ID='Optimizer' runat='server' />",
       @"
 void Page_Init(object sender, EventArgs e) { RightProxy.Target = InRight; }
-void Refresh_Click(object sender, EventArgs e) { UpdateManager1.Destroy(Right); }", "RenderMode='MODE'");
+void Page_Load(object sender, EventArgs e) { if (!IsPostBack) UpdateManager1.EnsureRendered(Outside); }
+void Ensure_Click(object sender, EventArgs e) { UpdateManager1.EnsureRendered(Outside); }
+void Refresh_Click(object sender, EventArgs e) { UpdateManager1.Destroy(Right); }
+void Page_PreRenderComplete(object sender, EventArgs e) { Optimized.Text = ""registered:"" +
+  ClientScript.IsStartupScriptRegistered(typeof(Lanlafen.Web.Deployment.AjaxOptimizationControl), ""AjaxOptimizationControl""); }", "RenderMode='MODE'");
 
     private const string Refresh = "ScriptManager1=Left%7CRefresh&Refresh=Go";
 
@@ -43,6 +49,31 @@ void Refresh_Click(object sender, EventArgs e) { UpdateManager1.Destroy(Right); 
         "Lanlafen.StateManager.destroy(\"InRight\");Lanlafen.StateManager.destroy(\"RightProxy\");delete window.RightProxy;" +
         "{Lanlafen.StateManager.set(\"InLeft\"", script);
       Assert.Equal("", host.Get("JsManagerScripts.axd", "script_id=unknown"));
+    }
+
+    [Fact]
+    public void EnsureRenderedCarriesAControlOutsideTheRefreshedPanels()
+    {
+      var host = AspNetHost.Create(WebConfig, "Inline.aspx", Page.Replace("MODE", "Inline"));
+      string html = host.Get("Inline.aspx");
+      Assert.Single(Regex.Matches(html, "<span id='Outside'></span>"));
+      Assert.Matches("</div>\\s*<span id='Outside'></span>", html);
+
+      string delta = host.AsyncPostBack("Inline.aspx", "ScriptManager1=Left%7CEnsure&Ensure=Go");
+      Assert.Matches("\\|updatePanel\\|\\w+\\|<div id=\"temporaryPlaceholder\">\\s*<span id='Outside'></span>\\s*</div>\\|", delta);
+      Assert.Single(Regex.Matches(delta, "<span id='Outside'></span>"));
+      Assert.Contains("Lanlafen.StateManager.set(\"Outside\",\"instance\",new Widget(\"Outside\"));", delta);
+      Assert.DoesNotContain("new Widget(\"InRight\")", delta);
+    }
+
+    [Fact]
+    public void AjaxOptimizationScriptIsRegisteredOnlyOnFullLoads()
+    {
+      var host = AspNetHost.Create(WebConfig, "Inline.aspx", Page.Replace("MODE", "Inline"));
+      Assert.Contains("newUrl = requestUrl + '?G=P&' + requestBody", host.Get("Inline.aspx"));
+      string delta = host.AsyncPostBack("Inline.aspx", Refresh);
+      Assert.Contains("registered:False", delta);
+      Assert.DoesNotContain("G=P", delta);
     }
   }
 }

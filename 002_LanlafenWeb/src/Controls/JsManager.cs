@@ -104,11 +104,12 @@ namespace Lanlafen.Web.Controls
     }
 
     /// <summary>
-    /// Gets the scripts container.
+    /// Gets the scripts container: the page's <see cref="Lanlafen.Web.Controls.ScriptsContainer"/> if it has one,
+    /// otherwise the manager's own.
     /// </summary>
     /// <value>The scripts container.</value>
     public Control ScriptsContainer {
-      get { return scriptsContainer; }
+      get { return Lanlafen.Web.Controls.ScriptsContainer.GetCurrent(Page) ?? scriptsContainer; }
     }
 
     /// <summary>
