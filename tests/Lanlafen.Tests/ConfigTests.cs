@@ -84,6 +84,28 @@ void Page_Load(object sender, EventArgs e)
         "Lanlafen.StateManager.get(\"First\",\"instance\"),Lanlafen.StateManager.get(\"Second\",\"instance\")]},alert));};", html);
     }
 
+    [Fact]
+    public void CustomConfigurationMergesArgumentsAndIsNoArgument()
+    {
+      string page = AspNetHost.Page(@"<t:Alert ID='Merged' runat='server'><CommandConfig><Arguments>
+<lf:ConstCommandArgument ID='First' runat='server'><ConstCommandArgumentConfig Value='one' /></lf:ConstCommandArgument>
+<lf:ConstCommandArgument ID='Second' runat='server'><ConstCommandArgumentConfig Value='two' /></lf:ConstCommandArgument>
+</Arguments></CommandConfig><CustomConfiguration><lf:CommandConfig runat='server'><Arguments>
+<lf:ConstCommandArgument ID='Third' runat='server'><ConstCommandArgumentConfig Value='three' /></lf:ConstCommandArgument>
+</Arguments></lf:CommandConfig></CustomConfiguration></t:Alert>
+<t:Alert ID='Extra' runat='server'><CommandConfig><Arguments>
+<lf:ConstCommandArgument ID='Fourth' runat='server'><ConstCommandArgumentConfig Value='four' /></lf:ConstCommandArgument>
+<lf:ConstCommandArgument ID='Fifth' runat='server'><ConstCommandArgumentConfig Value='five' /></lf:ConstCommandArgument>
+</Arguments></CommandConfig><CustomConfiguration><lf:ConstCommandArgumentConfig Value='extra' runat='server' /></CustomConfiguration></t:Alert>");
+      string html = AspNetHost.Create(null, "Default.aspx", page).Get("Default.aspx");
+      Assert.Contains("Lanlafen.StateManager.set(\"Third\",\"instance\",new Lanlafen.ConstCommandArgument({value:\"three\"}));", html);
+      Assert.Contains("Lanlafen.StateManager.set(\"Merged\",\"instance\",new Lanlafen.Command({arguments:[" +
+        "Lanlafen.StateManager.get(\"Third\",\"instance\"),Lanlafen.StateManager.get(\"First\",\"instance\")," +
+        "Lanlafen.StateManager.get(\"Second\",\"instance\")]},alert));", html);
+      Assert.Contains("Lanlafen.StateManager.set(\"Extra\",\"instance\",new Lanlafen.Command({arguments:[" +
+        "Lanlafen.StateManager.get(\"Fourth\",\"instance\"),Lanlafen.StateManager.get(\"Fifth\",\"instance\")]", html);
+    }
+
     private static Collection<ArrayItem<int>> Array(params int[] values)
     {
       var result = new Collection<ArrayItem<int>>();

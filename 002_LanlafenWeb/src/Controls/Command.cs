@@ -26,6 +26,15 @@ namespace Lanlafen.Web.Controls
       return new JsCommand(GetJsObjectBase());
     }
 
+    protected override void OnPreRender(EventArgs e)
+    {
+      // The arguments join the page's control tree under the command, so that they render their client objects.
+      var arguments = CommandConfig.Arguments;
+      for (int i = 0, l = arguments.Count; i < l; i++)
+        Controls.Add(arguments[i]);
+      base.OnPreRender(e);
+    }
+
     protected override void RegisterResourceReferences(EventArgs e)
     {
       // The base references are registered first, then the Command script.

@@ -21,9 +21,7 @@ namespace Lanlafen.Web.Controls
     public CommandConfig()
       : base()
     {
-      // The arguments are the config's own child controls, so that they take part in the page's
-      // life cycle and render their client objects.
-      var items = Controls;
+      var items = new ControlCollection(this);
       Set(argumentsProperty, items);
     }
   }
