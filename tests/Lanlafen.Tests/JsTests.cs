@@ -66,8 +66,8 @@ namespace Lanlafen.Tests
       Assert.Equal(
         "{\"list\":[1,2.5,\"two \\\"quoted\\\"\"],\"when\":\"2020-01-02T03:04:05.000Z\",\"nothing\":null,\"flag\":true," +
         "\"data\":{\"n\":10,\"tags\":[\"a\",\"b\"]},\"size\":\"large\",\"five\":true,\"error\":\"boom\",\"year\":2020," +
-        "\"second\":2.5,\"tag\":\"b\",\"square\":9,\"made\":[null,null]}",
-        RunInNode(script + "\nconsole.log(JSON.stringify(compute(5)));"));
+        "\"second\":2.5,\"tag\":\"b\",\"square\":9,\"made\":[null,null]}\nfalse",
+        RunInNode(script + "\nconsole.log(JSON.stringify(compute(5)));console.log(compute(\"5\").five);"));
     }
 
     [Fact]

@@ -87,6 +87,8 @@ namespace Lanlafen.Tests
       Assert.False(router.Resolve("shop/books", out route));
       Assert.Null(route);
       Assert.Null(router.Resolve("tags"));
+      Assert.False(router.Resolve(null, out route));
+      Assert.Null(router.Resolve(null));
     }
 
     [Fact]
@@ -96,6 +98,10 @@ namespace Lanlafen.Tests
       configuration.Routes.Add(new Route<Catalog>("catalog/{Shelf}"));
       var error = Assert.Throws<InvalidOperationException>(() => new Router(configuration));
       Assert.Contains("Shelf", error.Message);
+      configuration = new RouterConfiguration();
+      configuration.Routes.Add(new Route<Tagged>("{Owner}//tagged"));
+      error = Assert.Throws<InvalidOperationException>(() => new Router(configuration));
+      Assert.Equal("Can not create parent setter for 'Owner' parameter.", error.Message);
     }
   }
 }

@@ -34,9 +34,8 @@ namespace Lanlafen.Web.Routing
 
     public bool Resolve(string url, out ResolvedRoute result)
     {
-      // The url is parsed before the null check.
-      ParsedUrl parsedUrl = UrlParser.ParseUrl(url);
       if (url != null) {
+        ParsedUrl parsedUrl = UrlParser.ParseUrl(url);
         // The first expression that matches wins, so list order decides between overlapping
         // routes.
         for (int i = 0, count = RouteExpressions.Count; i < count; i++) {

@@ -388,8 +388,7 @@ namespace Lanlafen.Web.Routing
           var getter = property.CreatePropertyGetter();
           return target => getter(target);
         }
-        // The message says "child" although this method reads the parent property.
-        throw new InvalidOperationException(string.Format("Can not create child getter for '{0}' parameter.", parent));
+        throw new InvalidOperationException(string.Format("Can not create parent getter for '{0}' parameter.", parent));
       }
       return null;
     }
@@ -431,7 +430,7 @@ namespace Lanlafen.Web.Routing
           var setter = property.CreatePropertySetter();
           return (target, parentTarget) => setter(target, parentTarget);
         }
-        throw new InvalidOperationException(string.Format("Can not create child setter for '{0}' parameter.", parent));
+        throw new InvalidOperationException(string.Format("Can not create parent setter for '{0}' parameter.", parent));
       }
       return null;
     }

@@ -74,13 +74,11 @@ namespace Lanlafen.Web.Scripting
       case BinaryOperatorType.GreaterThanOrEqual:
         writer.Write(">=");
         break;
-      // IdentityEquality maps to loose ==, IdentityInequality to !=, and ValueEquality to strict
-      // ===.
       case BinaryOperatorType.IdentityEquality:
-        writer.Write("==");
+        writer.Write("===");
         break;
       case BinaryOperatorType.IdentityInequality:
-        writer.Write("!=");
+        writer.Write("!==");
         break;
       case BinaryOperatorType.LessThan:
         writer.Write('<');
@@ -98,7 +96,7 @@ namespace Lanlafen.Web.Scripting
         writer.Write('-');
         break;
       case BinaryOperatorType.ValueEquality:
-        writer.Write("===");
+        writer.Write("==");
         break;
       default:
         // An unlisted operator fails only when rendered, not when the object is built.
