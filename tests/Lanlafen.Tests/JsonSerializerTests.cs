@@ -31,6 +31,13 @@ namespace Lanlafen.Tests
       public decimal Amount { get; set; }
     }
 
+    public class Blanks
+    {
+      public int? Count { get; set; }
+      public char Letter { get; set; }
+      public int Number { get; set; }
+    }
+
     private class MoneyConverter : IJsonConverter
     {
       public object Convert(JsonToken token, Type type)
@@ -87,6 +94,26 @@ namespace Lanlafen.Tests
       Assert.Equal(new[] {text, null, "null"}, serializer.Deserialize<string[]>(json));
       Assert.Equal("a\u00e9/'", serializer.Deserialize<string>("'a\\u00e9\\/\\''"));
       Assert.Equal(12, serializer.Deserialize<int>(" 12 "));
+    }
+
+    [Fact]
+    public void NullReadsBackIntoCharAndNullable()
+    {
+      var serializer = new Serializer();
+      Assert.Equal('\0', serializer.Deserialize<char>(serializer.Serialize('\0')));
+      var copy = serializer.Deserialize<Blanks>(serializer.Serialize(new Blanks {Number = 3}));
+      Assert.Null(copy.Count);
+      Assert.Equal('\0', copy.Letter);
+      Assert.Equal(3, copy.Number);
+      Assert.ThrowsAny<Exception>(() => serializer.Deserialize<Blanks>("{\"Number\":null}"));
+    }
+
+    [Fact]
+    public void HashtableTakesScalarValuesAsParsed()
+    {
+      var table = new Serializer().Deserialize<System.Collections.Hashtable>("{\"a\":1,\"b\":\"x\"}");
+      Assert.Equal(1, table["a"]);
+      Assert.Equal("x", table["b"]);
     }
 
     [Fact]

@@ -31,6 +31,12 @@ namespace Lanlafen.Tests
       public string[] Tags { get; set; }
     }
 
+    public class Listing
+    {
+      public int Page { get; set; }
+      public string Name { get; set; }
+    }
+
     private static Router CreateRouter()
     {
       var configuration = new RouterConfiguration();
@@ -59,6 +65,29 @@ namespace Lanlafen.Tests
       var onlyCatalog = Assert.IsType<Catalog>(CreateRouter().Resolve("catalog/music"));
       Assert.Equal("music", onlyCatalog.Section);
       Assert.Null(onlyCatalog.Child);
+    }
+
+    [Fact]
+    public void MissingOptionalGroupLeavesTheDefault()
+    {
+      var configuration = new RouterConfiguration();
+      configuration.Routes.Add(new Route<Listing>("list(/page/{Page})(/name/{Name})"));
+      var router = new Router(configuration);
+      var listing = Assert.IsType<Listing>(router.Resolve("list"));
+      Assert.Equal(0, listing.Page);
+      Assert.Null(listing.Name);
+      Assert.Equal(3, Assert.IsType<Listing>(router.Resolve("list/page/3")).Page);
+    }
+
+    [Fact]
+    public void FormatEndingInSlashMatchesWithAndWithoutIt()
+    {
+      var configuration = new RouterConfiguration();
+      configuration.Routes.Add(new Route<Listing>("products/"));
+      var building = System.Threading.Tasks.Task.Run(() => new Router(configuration));
+      Assert.True(building.Wait(10000), "The router never finished building.");
+      Assert.IsType<Listing>(building.Result.Resolve("products"));
+      Assert.IsType<Listing>(building.Result.Resolve("products/"));
     }
 
     [Fact]

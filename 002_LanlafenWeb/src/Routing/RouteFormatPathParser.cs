@@ -126,8 +126,6 @@ namespace Lanlafen.Web.Routing
               Input.MovePrev();
             }
           }
-          else
-            Input.MovePrev();
         }
         else {
           if (sb == null)

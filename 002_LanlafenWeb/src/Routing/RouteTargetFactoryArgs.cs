@@ -38,8 +38,8 @@ namespace Lanlafen.Web.Routing
 			RoutePathParameter pathParameter;
 			// Path parameters take precedence over query parameters of the same name.
 			if (Node.PathParameterNameIndex.TryGetValue(parameterName, out pathParameter)) {
-				// A group that did not take part in the match gives an empty string, not null.
-				return RouteExpressionMatch.Groups[pathParameter.RegexGroupName].Value;
+				var group = RouteExpressionMatch.Groups[pathParameter.RegexGroupName];
+				return group.Success ? group.Value : null;
 			}
 			return GetQueryParameterValue(parameterName);
 			

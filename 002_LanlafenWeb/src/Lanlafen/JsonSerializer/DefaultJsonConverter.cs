@@ -362,15 +362,15 @@ namespace Lanlafen.JsonSerializer
       }
 
       convertedObject = null;
-      // A missing token or the literal null yields null for reference and Nullable types. A plain
-      // value type throws.
+      // A missing token or the literal null yields null for reference and Nullable types and '\0'
+      // for char. Another plain value type throws.
       if (token == null || token.Value == "null") {
-        if (IsNonNullableValueType(type))
-          throw new InvalidOperationException("Cannot convert null to a value type.");
         if (type == typeof(char)) {
           convertedObject = '\0';
           return true;
         }
+        if (IsNonNullableValueType(type))
+          throw new InvalidOperationException("Cannot convert null to a value type.");
         return true;
       }
 
@@ -406,9 +406,9 @@ namespace Lanlafen.JsonSerializer
       // The text is first parsed into a bool, DateTime, int, long, decimal, double or string. The
       // result is then handed to the target's TypeConverter.
       object convertedValue = ConvertValueToObject(token);
-      // A target that takes the parsed value as it is, such as object or DateTime, gets it
-      // directly, so a date keeps its milliseconds.
-      if (type.IsAssignableFrom(convertedValue.GetType())) {
+      // No target type, or a target that takes the parsed value as it is, such as object or
+      // DateTime, gets it directly, so a date keeps its milliseconds.
+      if (type == null || type.IsAssignableFrom(convertedValue.GetType())) {
         convertedObject = convertedValue;
         return true;
       }
@@ -701,14 +701,14 @@ namespace Lanlafen.JsonSerializer
     }
 
     /// <summary>
-    /// Returns false for null into a value type or for a value of the wrong type. Without a public
+    /// Returns false for null into a non-nullable value type or for a value of the wrong type. Without a public
     /// setter, the value is copied into the instance the getter returns. Array elements are copied
     /// by index, and list and ICollection&lt;T&gt; items are appended to what is already there.
     /// Other objects are copied member by member, and other ICollection types fail.
     /// </summary>
     public bool SetProperty(PropertyInfo property, object value, object target)
     {
-      if (property.PropertyType.IsValueType && value == null)
+      if (IsNonNullableValueType(property.PropertyType) && value == null)
         return false;
       if (value!=null && !property.PropertyType.IsAssignableFrom(value.GetType()))
         return false;
