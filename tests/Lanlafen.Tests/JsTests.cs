@@ -85,6 +85,21 @@ namespace Lanlafen.Tests
     }
 
     [Fact]
+    public void EachValueIsDeclaredOnceInItsOwnBlock()
+    {
+      var js = new Js();
+      var half = js.Const(2.5);
+      js.Call("log", js.Json(js.JsonItem("say \"hi\"", half), js.JsonItem("twice", half)));
+      js.If(js.And(js.Call("count"))).Then(() => js.Call("log", js.Const("once")));
+      JsObject skipped = null;
+      js.If(js.NativeExpression("false")).Then(() => { skipped = js.Call("count"); });
+      js.Call("log", skipped);
+      js.Call("log", js.NativeExpression("calls"));
+      Assert.Equal("{\"say \\\"hi\\\"\":2.5,\"twice\":2.5}\n\"once\"\nundefined\n1", RunInNode(
+        "var calls=0;function count(){return ++calls;}function log(x){console.log(JSON.stringify(x));}\n" + Rendered(js)));
+    }
+
+    [Fact]
     public void FormatTakesSeveralArguments()
     {
       var js = new Js();

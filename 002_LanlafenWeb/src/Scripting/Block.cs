@@ -34,8 +34,9 @@ namespace Lanlafen.Web.Scripting
     }
 
     /// <summary>
-    /// Statement indexes grow through the whole pass, nested blocks included, so a statement that
-    /// a later block uses is never inlined there.
+    /// Statement indexes grow through the whole pass, nested blocks included, and the end of a
+    /// block counts as one more, so a statement that is used after its block is never inlined
+    /// there.
     /// </summary>
     internal override void VisitChildren(JsExpressionVisitor visitor)
     {
@@ -46,6 +47,7 @@ namespace Lanlafen.Web.Scripting
           item.VisitBy(visitor);
         }
       }
+      visitor.CurrentStatementIndex++;
     }
 
     /// <summary>

@@ -397,7 +397,7 @@ namespace Lanlafen.Web.Scripting
     public JsObject And(params JsObject[] expressions)
     {
       // Folds from the left: And(a, b, c) builds (a && b) && c. A single expression is returned
-      // unchanged.
+      // unchanged and is not added to the block again.
       if (expressions == null) {
         throw new ArgumentNullException("expressions");
       }
@@ -408,7 +408,8 @@ namespace Lanlafen.Web.Scripting
           ? expression
           : new BinaryOperator(this, resultExpression, expression, BinaryOperatorType.BooleanAnd);
       }
-      currentBlock.AddExpression(resultExpression);
+      if (expressions.Length > 1)
+        currentBlock.AddExpression(resultExpression);
       return resultExpression;
     }
 
@@ -544,7 +545,9 @@ namespace Lanlafen.Web.Scripting
         currentBlock.AddExpression(resultConstant);
         return resultConstant;
       }
-      return new ConstantExpression(this, @object, ConstantSerializer, useOptimization);
+      ConstantExpression serializedConstant = new ConstantExpression(this, @object, ConstantSerializer, useOptimization);
+      currentBlock.AddExpression(serializedConstant);
+      return serializedConstant;
     }
 
     /// <summary>

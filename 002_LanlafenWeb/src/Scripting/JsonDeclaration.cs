@@ -89,14 +89,12 @@ namespace Lanlafen.Web.Scripting
     private static void Render(JavaScriptWriter writer, JsonItem jsonItem)
     {
       // A name is left unquoted when OmitQuotes is set or when it is a valid identifier. Otherwise
-      // it is wrapped in double quotes and not escaped.
+      // it is written as an escaped string in double quotes.
       if (jsonItem.OmitQuotes || !JsonItem.QuotesAreRequiredForFieldName(jsonItem.MemberName)) {
         writer.Write(jsonItem.MemberName);
       }
       else {
-        writer.Write(@"""");
-        writer.Write(jsonItem.MemberName);
-        writer.Write(@"""");
+        writer.WriteEscapedString(jsonItem.MemberName);
       }
       writer.Write(':');
       jsonItem.Value.RenderExpression(writer);
