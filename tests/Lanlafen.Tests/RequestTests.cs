@@ -41,6 +41,21 @@ namespace Lanlafen.Tests
     }
 
     [Fact]
+    public void RequestManagerInAUserControlLeavesPanelsUpdating()
+    {
+      var host = AspNetHost.Create(null, "Managers.ascx", "<%@ Control Language='C#' %>\n" +
+        "<%@ Register Assembly='Lanlafen.Web' Namespace='Lanlafen.Web.Controls' TagPrefix='lf' %>\n" +
+        "<lf:RequestManager ID='RequestManager1' runat='server' />",
+        "Default.aspx", AspNetHost.Page("<%@ Register Src='Managers.ascx' TagName='Managers' TagPrefix='t' %>" +
+          "<t:Managers ID='Managers' runat='server' /><lf:UpdatePanel ID='Panel' runat='server'><ContentTemplate>" +
+          "<asp:Literal ID='Text' runat='server' Text='before' /><asp:Button ID='Change' runat='server' OnClick='Change_Click' />" +
+          "</ContentTemplate></lf:UpdatePanel>", "void Change_Click(object sender, EventArgs e) { Text.Text = \"after\"; }"));
+      string delta = host.AsyncPostBack("Default.aspx", "ScriptManager1=Panel%7CChange&Change=Go");
+      Assert.Matches("\\|updatePanel\\|Panel\\|\\s*after<input", delta);
+      Assert.DoesNotContain("|error|", delta);
+    }
+
+    [Fact]
     public void RequestForMissingControlFails()
     {
       string delta = PostRequests("[{\"target\":\"\\\"control\\\"\",\"requestID\":\"\\\"r1\\\"\",\"UniqueID\":\"\\\"Nowhere\\\"\"," +

@@ -58,7 +58,7 @@ namespace Lanlafen.Web.Controls
       Controls.Add(updateButton);
       var t = new AsyncPostBackTrigger();
       t.EventName = "click";
-      t.ControlID = updatePanel.ClientID;
+      t.ControlID = updatePanel.ID;
       updatePanel.Triggers.Add(t);
       var f = new LiteralControl(string.Format("<input type='hidden' id='{0}' name='{0}'/>", commandFieldName));
       Controls.Add(f);
