@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using Lanlafen.Utilities;
 using Lanlafen.Web.Controls;
@@ -75,7 +76,8 @@ namespace Lanlafen.Web
           for (int j = 0; j < pi.Length; j++)
             jsArguments[j] = arguments[j];
           var request = RequestManager.GetCurrent(Page).CreateControlMethodRequest(Target, method.Name, jsArguments);
-          var callback = arguments[pi.Length];
+          // The callback follows the client's arguments, and Request parameters take none.
+          var callback = arguments[pi.Count(p => !typeof (Request).IsAssignableFrom(p.ParameterType))];
           request.Options["methodCallback"] = callback;
           request.Send();
         }

@@ -11,7 +11,8 @@ namespace Lanlafen.Tests
   /// </summary>
   public class Describer : Control
   {
-    public string Describe(int count, List<string> names, Request request)
+    [Lanlafen.Web.ClientVisible]
+    public string Describe(Request request, int count, List<string> names)
     {
       return count + ":" + string.Join(",", names) + ":" + request.RequestID;
     }
@@ -56,12 +57,27 @@ namespace Lanlafen.Tests
     }
 
     [Fact]
-    public void RequestForMissingControlFails()
+    public void ProxyPassesTheClientsArgumentsAndCallback()
+    {
+      var host = AspNetHost.Create(null, "Default.aspx", AspNetHost.Page("<lf:RequestManager ID='RequestManager1' runat='server' />" +
+        "<t:Describer ID='Target' runat='server' /><lf:Proxy ID='Remote' runat='server' />", "void Page_Init(object sender, EventArgs e) { Remote.Target = Target; }"));
+      Assert.Contains("v0.params.MethodName=\"Describe\";v0.params.Argument0=v1[0];v0.params.Argument1=v1[1];" +
+        "v0.options.methodCallback=v1[2];v0.send();", host.Get("Default.aspx"));
+    }
+
+    [Fact]
+    public void RequestForMissingControlOrHiddenMethodFails()
     {
       string delta = PostRequests("[{\"target\":\"\\\"control\\\"\",\"requestID\":\"\\\"r1\\\"\",\"UniqueID\":\"\\\"Nowhere\\\"\"," +
         "\"MethodName\":\"\\\"Describe\\\"\"}]");
       Assert.Contains("Request processing failed : Control 'Nowhere' is not found", HttpUtility.HtmlDecode(delta));
       Assert.DoesNotContain("getRequest", delta);
+      foreach (string method in new[] {"ToString", "Nothing"}) {
+        delta = PostRequests("[{\"target\":\"\\\"control\\\"\",\"requestID\":\"\\\"r2\\\"\",\"UniqueID\":\"\\\"Target\\\"\"," +
+          "\"MethodName\":\"\\\"" + method + "\\\"\"}]");
+        Assert.Contains("Method " + method + " is not found at Lanlafen.Tests.Describer or is not marked ClientVisible.", HttpUtility.HtmlDecode(delta));
+        Assert.DoesNotContain("getRequest", delta);
+      }
     }
   }
 }

@@ -108,7 +108,8 @@ namespace Lanlafen.Web.Controls
     }
     
     /// <summary>
-    /// Creates the request that invokes the specified method of this control.
+    /// Creates the request that invokes the specified method of this control. The method must be
+    /// marked with <see cref="ClientVisibleAttribute"/>, or the posted request is refused.
     /// </summary>
     /// <param name="methodName">The name of the method to invoke.</param>
     /// <param name="args">The method arguments.</param>

@@ -58,7 +58,7 @@ namespace Lanlafen.Web.Controls
       Controls.Add(updateButton);
       var t = new AsyncPostBackTrigger();
       t.EventName = "click";
-      t.ControlID = updatePanel.ID;
+      t.ControlID = updateButton.ID;
       updatePanel.Triggers.Add(t);
       var f = new LiteralControl(string.Format("<input type='hidden' id='{0}' name='{0}'/>", commandFieldName));
       Controls.Add(f);
@@ -169,6 +169,9 @@ namespace Lanlafen.Web.Controls
     {
       var methodName = request.Params.Get<string>("MethodName");
       var method = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+      // Only methods marked ClientVisible may be invoked by a posted request.
+      if (method==null || !method.IsDefined(typeof (ClientVisibleAttribute), true))
+        throw ExceptionUtility.InvalidOperationException("Method {0} is not found at {1} or is not marked ClientVisible.", methodName, target.GetType());
       var parameterTypes = new List<Type>(method.GetParameters().Select(pi => pi.ParameterType));
       int simpleArgumentIndex = 0;
       int complexArgumentIndex = 0;
@@ -228,14 +231,16 @@ namespace Lanlafen.Web.Controls
           continue;
         }
         bool isJsObject = typeof (JsObject).IsAssignableFrom(parameterType);
+        // Request parameters take no argument, so args are counted apart from parameter positions.
+        var arg = args[simpleArgumentIndex + complexArgumentIndex];
         string argName;
         if (isJsObject) {
           argName = "Argument" + (complexArgumentIndex++);
-          request.Options[argName] = args[j];
+          request.Options[argName] = arg;
         }
         else {
           argName = "Argument" + (simpleArgumentIndex++);
-          request.Params[argName] = args[j];
+          request.Params[argName] = arg;
         }
       }
       return request;
