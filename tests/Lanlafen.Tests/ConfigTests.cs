@@ -129,7 +129,11 @@ void Page_Load(object sender, EventArgs e)
       child.Set(Gadget.Title, "child");
       child.SetArray(Gadget.Sizes, Array(1));
       var childItem = new Control();
-      child.Set(Gadget.Items, new ControlCollection(child) {childItem});
+      var secondChildItem = new Control();
+      var holder = new Control();
+      holder.Controls.Add(childItem);
+      holder.Controls.Add(secondChildItem);
+      child.Set(Gadget.Items, holder.Controls);
       var parent = new Config();
       parent.Set(Gadget.Title, "parent");
       parent.Set(Gadget.Mode, Gadget.Modes.Narrow);
@@ -142,9 +146,10 @@ void Page_Load(object sender, EventArgs e)
       Assert.Equal(Gadget.Modes.Narrow, child.Get(Gadget.Mode));
       Assert.Equal(new[] {1, 2}, Values(child.GetArray(Gadget.Sizes)));
       var items = parent.Get(Gadget.Items);
-      Assert.Equal(2, items.Count);
+      Assert.Equal(3, items.Count);
       Assert.Same(childItem, items[0]);
-      Assert.Same(parentItem, items[1]);
+      Assert.Same(secondChildItem, items[1]);
+      Assert.Same(parentItem, items[2]);
       child.Set(Gadget.Title, "set through the child");
       Assert.Equal("set through the child", parent.Get(Gadget.Title));
       Assert.Throws<System.InvalidOperationException>(() => child.ParentConfig = new Config());
@@ -156,6 +161,8 @@ void Page_Load(object sender, EventArgs e)
       Assert.Equal("set through the child", target.Get(Gadget.Title));
       Assert.Equal(new[] {1, 2, 3}, Values(target.GetArray(Gadget.Sizes)));
       Assert.Equal(Gadget.Modes.Narrow, target.Get(Gadget.Mode));
+      target.SetArray(Gadget.Sizes, null);
+      Assert.Null(target.GetArray(Gadget.Sizes));
     }
   }
 }

@@ -52,6 +52,23 @@ void Page_PreRenderComplete(object sender, EventArgs e) { Optimized.Text = ""reg
     }
 
     [Fact]
+    public void DestroyingAContainerReachesAChildAskedAboutBefore()
+    {
+      var manager = new Lanlafen.Web.Controls.UpdateManager();
+      var page = new System.Web.UI.Control();
+      var panel = new System.Web.UI.Control();
+      var child = new System.Web.UI.Control();
+      var other = new System.Web.UI.Control();
+      page.Controls.Add(panel);
+      page.Controls.Add(other);
+      panel.Controls.Add(child);
+      manager.Destroy(other);
+      Assert.False(manager.IsDestroying(child));
+      manager.Destroy(panel);
+      Assert.True(manager.IsDestroying(child));
+    }
+
+    [Fact]
     public void EnsureRenderedCarriesAControlOutsideTheRefreshedPanels()
     {
       var host = AspNetHost.Create(WebConfig, "Inline.aspx", Page.Replace("MODE", "Inline"));

@@ -126,8 +126,9 @@ namespace Lanlafen.Web.Controls
       else {
         PropertyValuePair valuePair;
         if (propertyValueIndex.TryGetValue(property, out valuePair)) {
-          var values = new List<TValue>();
-          for (int i=0; i < value.Count; i++)
+          // A null value clears the array.
+          var values = value == null ? null : new List<TValue>();
+          for (int i=0; value != null && i < value.Count; i++)
             values.Add(value[i].Value);
           valuePair.Value = values;
           propertyValueIndex[valuePair.Property] = valuePair;

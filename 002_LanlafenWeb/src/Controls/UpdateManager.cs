@@ -176,6 +176,9 @@ namespace Lanlafen.Web.Controls
     /// <param name="control">The control.</param>
     public void Destroy(Control control)
     {
+      // Results cached as false may now be wrong for the control's descendants.
+      foreach (var notDestroying in isControlDestroyedIndex.Where(pair => !pair.Value).Select(pair => pair.Key).ToList())
+        isControlDestroyedIndex.Remove(notDestroying);
       isControlDestroyedIndex[control] = true;
     }
     
@@ -269,14 +272,15 @@ namespace Lanlafen.Web.Controls
     public override ControlCollection Merge(ControlCollection ownValue, ControlCollection containerValue)
     {
       // Uses a throwaway owner control. ControlCollection.Add reparents each control, so the
-      // controls are moved out of their original collections, not copied.
+      // controls are moved out of their original collections, not copied. Each collection is
+      // read from a copy, since it may shrink as its controls move.
       var result = new ControlCollection(new Control());
 
-      for (int i = 0, l = ownValue.Count; i < l; i++)
-        result.Add(ownValue[i]);
+      foreach (var control in ownValue.Cast<Control>().ToList())
+        result.Add(control);
         
-      for (int i = 0, l = containerValue.Count; i < l; i++)
-        result.Add(containerValue[i]);
+      foreach (var control in containerValue.Cast<Control>().ToList())
+        result.Add(control);
          
       return result;
     }
