@@ -15,8 +15,14 @@ namespace Lanlafen.Tests
       Blue = 2
     }
 
+    public enum Size : byte
+    {
+      Large = 200
+    }
+
     public class Order
     {
+      public Size Size;
       public string Name;
       public List<int> Quantities { get; set; }
       public Dictionary<string, double> Prices { get; set; }
@@ -61,6 +67,7 @@ namespace Lanlafen.Tests
         Prices = new Dictionary<string, double> {{"a", 1.5}, {"b", -2}},
         Created = created,
         Color = Color.Blue,
+        Size = Size.Large,
         Secret = "hidden",
         Child = new Order {Name = "inner", Color = Color.Red}
       };
@@ -76,6 +83,7 @@ namespace Lanlafen.Tests
       Assert.Equal(-2, copy.Prices["b"]);
       Assert.Equal(created, copy.Created.ToUniversalTime());
       Assert.Equal(Color.Blue, copy.Color);
+      Assert.Equal(Size.Large, copy.Size);
       Assert.Null(copy.Secret);
       Assert.Equal("inner", copy.Child.Name);
       Assert.Equal(Color.Red, copy.Child.Color);

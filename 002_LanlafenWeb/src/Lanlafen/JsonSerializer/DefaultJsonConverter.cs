@@ -134,7 +134,7 @@ namespace Lanlafen.JsonSerializer
       Type type = o.GetType();
       if (type.IsEnum) {
         // Enums are written as their numeric value, not their name.
-        return new JsonToken { Value = ((int)o).ToString() };
+        return new JsonToken { Value = ((Enum)o).ToString("D") };
       }
       var result = new JsonToken();
       try {
@@ -719,6 +719,9 @@ namespace Lanlafen.JsonSerializer
       else if (property.GetGetMethod() == null) {
         return false;
       }
+      // Null leaves the instance the getter returns as it is.
+      if (value == null)
+        return true;
       object propertyValue = property.GetValue(target, null);
       if (propertyValue.GetType().IsArray) {
         Array valueArray = (Array)value;
