@@ -31,6 +31,12 @@ namespace Lanlafen.Tests
       public string[] Tags { get; set; }
     }
 
+    public class Basket
+    {
+      private readonly System.Collections.Generic.List<string> fruits = new System.Collections.Generic.List<string>();
+      public System.Collections.Generic.List<string> Fruits { get { return fruits; } }
+    }
+
     public class Listing
     {
       public int Page { get; set; }
@@ -61,6 +67,9 @@ namespace Lanlafen.Tests
       Assert.Equal(Sort.Price, product.Sort);
       Assert.Same(product, catalog.Child);
       Assert.Same(catalog, product.Parent);
+
+      Assert.True(CreateRouter().Resolve("catalog/books//product/42?debug&page=3", out route));
+      Assert.Equal(3, ((Product) route.Path[1].Target).Page);
 
       var onlyCatalog = Assert.IsType<Catalog>(CreateRouter().Resolve("catalog/music"));
       Assert.Equal("music", onlyCatalog.Section);
@@ -97,6 +106,10 @@ namespace Lanlafen.Tests
       var tagged = Assert.IsType<Tagged>(router.Resolve("tags/red/green/blue"));
       Assert.Equal(new[] {"red", "green", "blue"}, tagged.Tags);
       Assert.Equal("tags/x/y", router.GetUrl(new Tagged {Tags = new[] {"x", "y"}}));
+      var configuration = new RouterConfiguration();
+      configuration.Routes.Add(new Route<Basket>("basket(/{Fruits})+"));
+      var basket = Assert.IsType<Basket>(new Router(configuration).Resolve("basket/apple/pear"));
+      Assert.Equal(new[] {"apple", "pear"}, basket.Fruits);
     }
 
     [Fact]
@@ -131,6 +144,10 @@ namespace Lanlafen.Tests
       configuration.Routes.Add(new Route<Tagged>("{Owner}//tagged"));
       error = Assert.Throws<InvalidOperationException>(() => new Router(configuration));
       Assert.Equal("Can not create parent setter for 'Owner' parameter.", error.Message);
+      configuration = new RouterConfiguration();
+      configuration.Routes.Add(new Route<Tagged>("tags(/{Tags}/{Tags})+"));
+      error = Assert.Throws<InvalidOperationException>(() => new Router(configuration));
+      Assert.Contains("should not contain more than one parameter", error.Message);
     }
   }
 }

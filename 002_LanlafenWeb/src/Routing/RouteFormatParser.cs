@@ -23,6 +23,7 @@ namespace Lanlafen.Web.Routing
       ParsedRoutePathFormat pathFormat = new ParsedRoutePathFormat();
       pathParser.Output = pathFormat;
       pathParser.Parse();
+      pathFormat.Body.VisitBy(new RouteFormatValidator());
 
       ParsedRouteQueryFormat queryFormat = new ParsedRouteQueryFormat();
       if (url.Query.Params!=null) {

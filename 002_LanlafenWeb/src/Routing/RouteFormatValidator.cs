@@ -7,7 +7,10 @@ namespace Lanlafen.Web.Routing
   /// </summary>
   internal class RouteFormatValidator : ParsedRouteFormatVisitor
   {
-    private int groupingConstructsParameterValidator = 0;
+    /// <summary>
+    /// Parameters counted in the current repeating group; -1 outside any.
+    /// </summary>
+    private int groupingConstructsParameterValidator = -1;
 
     public override void Visit(RouteFormatBracketsNode node)
     {
@@ -32,6 +35,8 @@ namespace Lanlafen.Web.Routing
       if (groupingConstructsParameterValidator == 1) {
         throw new InvalidOperationException("Grouping constructs '(...)+' and (...)* should not contain more than one parameter.");
       }
+      if (groupingConstructsParameterValidator >= 0)
+        groupingConstructsParameterValidator++;
       base.Visit(node);
     }
   }

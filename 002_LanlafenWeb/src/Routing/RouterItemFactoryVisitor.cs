@@ -524,9 +524,9 @@ namespace Lanlafen.Web.Routing
         return null;
       }
 
-      // The check passes for ICollection<string> and for interfaces it implements, such as
-      // IEnumerable<string>. The getter's value is still cast to ICollection<string>.
-      if (property.PropertyType.IsAssignableFrom(typeof (ICollection<string>))) {
+      // The check passes for ICollection<string> and for the types that implement it, such as
+      // List<string>, so the getter's value can be cast to ICollection<string>.
+      if (typeof (ICollection<string>).IsAssignableFrom(property.PropertyType)) {
         if (property.CanRead) {
           var getter = property.CreatePropertyGetter();
           return (target, args) => {
@@ -541,7 +541,7 @@ namespace Lanlafen.Web.Routing
         return null;
       }
 
-      if (property.PropertyType.IsAssignableFrom(typeof (StringCollection))) {
+      if (typeof (StringCollection).IsAssignableFrom(property.PropertyType)) {
         if (property.CanRead) {
           var getter = property.CreatePropertyGetter();
           return (target, args) => {

@@ -25,8 +25,10 @@ namespace Lanlafen.Web.Routing
       // there are none.
       while (s.index<url.Length) {
         string parameterName = ReadParameterName(s);
-        if (string.IsNullOrEmpty(parameterName))
+        if (string.IsNullOrEmpty(parameterName)) {
+          ReadParameterValue(s);
           continue;
+        }
         string parameterValue = ReadParameterValue(s);
         if (parameters==null)
           parameters = new HybridDictionary();
@@ -72,9 +74,12 @@ namespace Lanlafen.Web.Routing
     {
       StringBuilder name = new StringBuilder();
       char? current;
-      while ((current = s.MoveNext())!=null && current!='=') {
+      while ((current = s.MoveNext())!=null && current!='=' && current!='&') {
         name.Append(current.Value);
       }
+      // A name without a value leaves its '&' to be read as the end of an empty value.
+      if (current=='&')
+        s.MovePrev();
       // Decoding happens after splitting, so an encoded '=' or '&' stays inside the name or value.
       return HttpUtility.UrlDecode(name.ToString());
     }
