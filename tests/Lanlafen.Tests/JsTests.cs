@@ -60,13 +60,16 @@ namespace Lanlafen.Tests
         var square = js.CreateFunction(() => js.Return(js.NativeExpression("x*x")), "x");
         result["square"] = js.NativeExpression("({0})(3)", square);
         result["made"] = js.New("Array", js.Const(2));
+        var assign = (BinaryOperator) js.And(result["assigned"], js.Const(7));
+        assign.Operator = BinaryOperatorType.Assign;
+        js.Native("{0}", assign);
         js.Return(result);
       }
       string script = Rendered(js);
       Assert.Equal(
         "{\"list\":[1,2.5,\"two \\\"quoted\\\"\"],\"when\":\"2020-01-02T03:04:05.000Z\",\"nothing\":null,\"flag\":true," +
         "\"data\":{\"n\":10,\"tags\":[\"a\",\"b\"]},\"size\":\"large\",\"five\":true,\"error\":\"boom\",\"year\":2020," +
-        "\"second\":2.5,\"tag\":\"b\",\"square\":9,\"made\":[null,null]}\nfalse",
+        "\"second\":2.5,\"tag\":\"b\",\"square\":9,\"made\":[null,null],\"assigned\":7}\nfalse",
         RunInNode(script + "\nconsole.log(JSON.stringify(compute(5)));console.log(compute(\"5\").five);"));
     }
 
@@ -81,7 +84,9 @@ namespace Lanlafen.Tests
       js.Call("second", value);
       var item = js.NativeExpression("list")[js.Const(0)];
       js.Call("show", item, item);
-      Assert.Equal("use(once());var v0=value();first(v0);second(v0);var v1=list[0];show(v1,v1);", Rendered(js));
+      string script = Rendered(js);
+      Assert.Equal("use(once());var v0=value();first(v0);second(v0);var v1=list[0];show(v1,v1);", script);
+      Assert.Equal(script, Rendered(js));
     }
 
     [Fact]

@@ -53,6 +53,9 @@ namespace Lanlafen.Web.Scripting
       case BinaryOperatorType.Add:
         writer.Write('+');
         break;
+      case BinaryOperatorType.Assign:
+        writer.Write('=');
+        break;
       case BinaryOperatorType.BitwiseAnd:
         writer.Write('&');
         break;

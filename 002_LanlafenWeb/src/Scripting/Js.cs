@@ -138,7 +138,7 @@ namespace Lanlafen.Web.Scripting
     /// </summary>
     public void PrepareRender(Block block)
     {
-      JsExpressionVisitor visitor = new JsExpressionVisitor();
+      JsExpressionVisitor visitor = new JsExpressionVisitor {Version = visitorVersion};
       block.VisitBy(visitor);
       visitorVersion++;
     }

@@ -10,10 +10,10 @@ namespace Lanlafen.Web.Scripting
   public abstract class JsObject
   {
     /// <summary>
-    /// Mask applied when a new visitor pass first reaches an object: it keeps only the
-    /// VariableDeclarationRequired bit and clears every other flag.
+    /// Mask applied when a new visitor pass first reaches an object not promoted to a variable: it
+    /// keeps the IsStatement and IsStatic flags and clears the visit flags.
     /// </summary>
-    private static readonly JsExpressionMarker notVisited = JsExpressionMarker.VariableDeclarationRequired;
+    private static readonly JsExpressionMarker notVisited = JsExpressionMarker.IsStatement | JsExpressionMarker.IsStatic;
 
     /// <summary>
     /// When set, this object is a wrapper: visiting and rendering go to the inner expression, so
@@ -150,7 +150,8 @@ namespace Lanlafen.Web.Scripting
       // promotion.
       if (visitorVersion!=visitor.Version) {
         visitorVersion = visitor.Version;
-        marker &= notVisited;
+        if ((marker & JsExpressionMarker.VariableDeclarationRequired)!=JsExpressionMarker.VariableDeclarationRequired)
+          marker &= notVisited;
       }
 
       // An object already held in a variable is not walked again, so its children are visited only
