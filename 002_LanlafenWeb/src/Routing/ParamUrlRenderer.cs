@@ -2,17 +2,6 @@ using System;
 
 namespace Lanlafen.Web.Routing
 {
-  internal class PlainTextUrlRenderer : UrlSegmentRenderer
-  {
-    public string Text;
-
-    public override void Render(UrlRenderingContext urlRenderingContext)
-    {
-      // Text is appended as it is, without escaping.
-      urlRenderingContext.Writer.Append(Text);
-    }
-  }
-
   internal class ParamUrlRenderer : UrlSegmentRenderer
   {
     public Func<object, string> GetValue;

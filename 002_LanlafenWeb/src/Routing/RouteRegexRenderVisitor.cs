@@ -60,15 +60,4 @@ namespace Lanlafen.Web.Routing
       Writer.Append(plainText);
     }
   }
-
-  internal class RouteFormatNodeSequence : RouteFormatNode
-  {
-    public override void VisitBy(ParsedRouteFormatVisitor visitor)
-    {
-      // Dispatches to the visitor's overload for sequences.
-      visitor.Visit(this);
-    }
-
-    public List<RouteFormatNode> Nodes = new List<RouteFormatNode>();
-  }
 }
