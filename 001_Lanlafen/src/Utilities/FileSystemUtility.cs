@@ -101,13 +101,13 @@ namespace Lanlafen.Utilities
       // StartsWith here is culture-sensitive and case-sensitive.
       if (!childPath.StartsWith(parentPath))
         return false;
-      string result = childPath.Substring(parentPath.Length);
+      string remainder = childPath.Substring(parentPath.Length);
       // Equal paths give an empty remainder, so a path is not a child of itself.
-      if (result==string.Empty)
+      if (remainder==string.Empty)
         return false;
       // Requiring a separator right after the prefix rejects siblings that share a prefix, for
       // example "C:\app" and "C:\app2".
-      if (result[0]==Path.DirectorySeparatorChar || result[0]==Path.AltDirectorySeparatorChar)
+      if (remainder[0]==Path.DirectorySeparatorChar || remainder[0]==Path.AltDirectorySeparatorChar)
         return true;
       return false;
     }
@@ -177,11 +177,11 @@ namespace Lanlafen.Utilities
         fragmentsFrom.Length : fragmentsTo.Length;
       // Index of the last common leading fragment, compared case-insensitively; -1 when even the
       // first fragments differ.
-      int nonEqualFragmentIndex = -1;
+      int lastEqualFragmentIndex = -1;
       for (int i = 0; i < minCount; i++) {
         if (string.Equals(
           fragmentsFrom[i], fragmentsTo[i], StringComparison.InvariantCultureIgnoreCase)) {
-          nonEqualFragmentIndex = i;
+          lastEqualFragmentIndex = i;
         }  
         else
           break;
@@ -189,10 +189,10 @@ namespace Lanlafen.Utilities
       System.Text.StringBuilder result = new System.Text.StringBuilder();
       // One "..\" is added for each fragment of pathFrom after the common part. From "a\b\c" to
       // "a\d\e" this gives "..\..\d\e".
-      for (int i = nonEqualFragmentIndex + 1; i < fragmentsFrom.Length; i++)
+      for (int i = lastEqualFragmentIndex + 1; i < fragmentsFrom.Length; i++)
         if (fragmentsFrom[i].Length > 0)
           result.Append(@"..\");
-      for (int i = nonEqualFragmentIndex + 1; i < fragmentsTo.Length - 1; i++)
+      for (int i = lastEqualFragmentIndex + 1; i < fragmentsTo.Length - 1; i++)
         result.Append(fragmentsTo[i] + @"\");
       // If pathTo has no fragments (empty or only slashes), the index here is -1 and this throws.
       result.Append(fragmentsTo[fragmentsTo.Length - 1]);

@@ -25,8 +25,7 @@ namespace Lanlafen.Utilities
       // Trim removes every leading and trailing dot, so "..jpg" becomes "jpg".
       string trimmedFileExtension = fileExtension.Trim(new [] {'.'}).ToLowerInvariant();
       string result;
-      bool resultFound = extensionMimeType.TryGetValue(trimmedFileExtension, out result);
-      if (resultFound)
+      if (extensionMimeType.TryGetValue(trimmedFileExtension, out result))
         return result;
       return null;
     }

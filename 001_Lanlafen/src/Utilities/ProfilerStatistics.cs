@@ -23,18 +23,18 @@ namespace Lanlafen.Utilities
       writer.WriteLine("-----------");
     }
 
-    private void RenderNode(TextWriter writer, ProfilerStatisticsNode node, int ident)
+    private void RenderNode(TextWriter writer, ProfilerStatisticsNode node, int indent)
     {
       // A node titled "root" prints a divider and renders its children at the same indent, without
       // a line of its own.
       if (node.Title == "root") {
         writer.WriteLine("-----------");
         for (int i = 0; i < node.childNodes.Count; i++) {
-          RenderNode(writer, node.childNodes[i], ident);
+          RenderNode(writer, node.childNodes[i], indent);
         }
         return;
       }
-      for (int i = 0; i < ident; i++)
+      for (int i = 0; i < indent; i++)
         writer.Write('\t');
       // Nodes that are not yet closed print "?" because they have no final timing.
       if (node.closed)
@@ -42,7 +42,7 @@ namespace Lanlafen.Utilities
       else
         writer.Write("{0} : ? ms\n", node.Title);
       for (int i = 0; i < node.childNodes.Count; i++) {
-        RenderNode(writer, node.childNodes[i], ident + 1);
+        RenderNode(writer, node.childNodes[i], indent + 1);
       }
     }
   }

@@ -48,9 +48,9 @@ namespace Lanlafen.Utilities
       if (count <= 0) {
         byte[] buffer = new byte[bufferSize];
         while (true) {
-          int num = source.Read(buffer, 0, bufferSize);
-          if (num > 0)
-            target.Write(buffer, 0, num);
+          int bytesRead = source.Read(buffer, 0, bufferSize);
+          if (bytesRead > 0)
+            target.Write(buffer, 0, bytesRead);
           else
             break;
         }
@@ -60,10 +60,10 @@ namespace Lanlafen.Utilities
         // count reaches 0, Read is asked for 0 bytes, returns 0, and the loop ends. A source that
         // ends early also stops the loop.
         while (count >= 0) {
-          int num = source.Read(buffer, 0, Math.Min(bufferSize, count));
-          count -= num;
-          if (num > 0)
-            target.Write(buffer, 0, num);
+          int bytesRead = source.Read(buffer, 0, Math.Min(bufferSize, count));
+          count -= bytesRead;
+          if (bytesRead > 0)
+            target.Write(buffer, 0, bytesRead);
           else
             break;
         }
