@@ -68,16 +68,16 @@ namespace Lanlafen.Web
         object[] attributes = method.GetCustomAttributes(typeof (ClientVisibleAttribute), true);
         if (attributes.Length==0)
           continue;
-        ParameterInfo[] pi = method.GetParameters();
+        ParameterInfo[] parameters = method.GetParameters();
         var function = Js.Function("");
         using (Js.FunctionBody(function)) {
           var arguments = Js.Native("arguments");
-          var jsArguments = new JsObject[pi.Length];
-          for (int j = 0; j < pi.Length; j++)
+          var jsArguments = new JsObject[parameters.Length];
+          for (int j = 0; j < parameters.Length; j++)
             jsArguments[j] = arguments[j];
           var request = RequestManager.GetCurrent(Page).CreateControlMethodRequest(Target, method.Name, jsArguments);
           // The callback follows the client's arguments, and Request parameters take none.
-          var callback = arguments[pi.Count(p => !typeof (Request).IsAssignableFrom(p.ParameterType))];
+          var callback = arguments[parameters.Count(p => !typeof (Request).IsAssignableFrom(p.ParameterType))];
           request.Options["methodCallback"] = callback;
           request.Send();
         }

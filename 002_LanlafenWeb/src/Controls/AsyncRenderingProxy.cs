@@ -14,7 +14,7 @@ namespace Lanlafen.Web.Controls
 
     protected override void Render(HtmlTextWriter writer)
     {
-      if (manager.IsProxyTargetRendererd(this))
+      if (manager.IsProxyTargetRendered(this))
         return;
       manager.RenderingProxy = true;
       try {

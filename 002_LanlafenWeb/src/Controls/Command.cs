@@ -12,7 +12,7 @@ namespace Lanlafen.Web.Controls
   public abstract class Command : ConfigurableControl
   {
     [PersistenceMode(PersistenceMode.InnerProperty)]
-    public new CommandConfig CommandConfig {
+    public CommandConfig CommandConfig {
       get { return (CommandConfig) ConfigBase; }
     }
 
@@ -21,7 +21,7 @@ namespace Lanlafen.Web.Controls
       return new CommandConfig();
     }
 
-    public JsCommand GetJsInstance()
+    public new JsCommand GetJsInstance()
     {
       return new JsCommand(GetJsObjectBase());
     }

@@ -148,18 +148,18 @@ namespace Lanlafen.Web.Controls
         if(parentConfig!=null)
           throw new InvalidOperationException("Parent property is already set.");
         parentConfig = value;
-        for (int j = 0, cnt = propertyValueList.Count; j < cnt; j++) {
-          PropertyValuePair p = propertyValueList[j];
-          if (p.Value==null)
+        for (int i = 0, count = propertyValueList.Count; i < count; i++) {
+          PropertyValuePair pair = propertyValueList[i];
+          if (pair.Value==null)
             continue;
-          IProperty property = p.Property;
-          PropertyValuePair pp;
-          if (parentConfig.propertyValueIndex.TryGetValue(property, out pp)) {
-            pp.Value = property.Merge(p.Value, pp.Value);
-            parentConfig.propertyValueIndex[property] = pp;
-            parentConfig.propertyValueList[pp.Index] = pp;
+          IProperty property = pair.Property;
+          PropertyValuePair parentPair;
+          if (parentConfig.propertyValueIndex.TryGetValue(property, out parentPair)) {
+            parentPair.Value = property.Merge(pair.Value, parentPair.Value);
+            parentConfig.propertyValueIndex[property] = parentPair;
+            parentConfig.propertyValueList[parentPair.Index] = parentPair;
           } else
-            parentConfig.AddValue(property, p.Value);
+            parentConfig.AddValue(property, pair.Value);
         }
       }
     }
@@ -196,15 +196,15 @@ namespace Lanlafen.Web.Controls
 
     public void ImportValues(Config config)
     {
-      for (int h = 0, cnt = config.propertyValueList.Count; h < cnt; h++) {
-        PropertyValuePair thirdValue = config.propertyValueList[h];
-        PropertyValuePair secondValue;
-        if (propertyValueIndex.TryGetValue(thirdValue.Property, out secondValue)) {
-          secondValue.Value = secondValue.Property.Merge(thirdValue.Value, secondValue.Value);
-          propertyValueIndex[secondValue.Property] = secondValue;
-          propertyValueList[secondValue.Index] = secondValue;
+      for (int i = 0, count = config.propertyValueList.Count; i < count; i++) {
+        PropertyValuePair importedPair = config.propertyValueList[i];
+        PropertyValuePair ownPair;
+        if (propertyValueIndex.TryGetValue(importedPair.Property, out ownPair)) {
+          ownPair.Value = ownPair.Property.Merge(importedPair.Value, ownPair.Value);
+          propertyValueIndex[ownPair.Property] = ownPair;
+          propertyValueList[ownPair.Index] = ownPair;
         } else
-          AddValue(thirdValue.Property, thirdValue.Value);
+          AddValue(importedPair.Property, importedPair.Value);
       }
     }
 

@@ -48,17 +48,17 @@ namespace Lanlafen.Web.Controls
     /// </summary>
     private static Dictionary<TValue, object> GetValues(Type enumType)
     {
-      var enumNames = new Dictionary<TValue, object>();
-      foreach (var fi in enumType.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
-        var attribute = (JsonValueAttribute[])fi.GetCustomAttributes(typeof(JsonValueAttribute), false);
-        object valueName;
-        if (attribute.Length != 0)
-          valueName = attribute[0].Value;
+      var jsonValues = new Dictionary<TValue, object>();
+      foreach (var field in enumType.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
+        var attributes = (JsonValueAttribute[])field.GetCustomAttributes(typeof(JsonValueAttribute), false);
+        object jsonValue;
+        if (attributes.Length != 0)
+          jsonValue = attributes[0].Value;
         else
-          valueName = (TValue)fi.GetValue(null);
-        enumNames[(TValue)fi.GetValue(null)] = valueName;
+          jsonValue = (TValue)field.GetValue(null);
+        jsonValues[(TValue)field.GetValue(null)] = jsonValue;
       }
-      return enumNames;
+      return jsonValues;
     }
 
     /// <summary>
@@ -69,15 +69,15 @@ namespace Lanlafen.Web.Controls
     {
       var type = typeof (TValue);
       if (type.IsGenericType && type.GetGenericTypeDefinition()==typeof(Nullable<>)) {
-        var nc = new NullableConverter(type);
-        var t = nc.UnderlyingType;
-        if (t.IsEnum) {
-          var enumNames = GetValues(t);
+        var nullableConverter = new NullableConverter(type);
+        var underlyingType = nullableConverter.UnderlyingType;
+        if (underlyingType.IsEnum) {
+          var jsonValues = GetValues(underlyingType);
           jsonFormatter = v => {
             if (v!=null) {
-              object temp;
-              if (enumNames.TryGetValue(v, out temp))
-                return temp;
+              object jsonValue;
+              if (jsonValues.TryGetValue(v, out jsonValue))
+                return jsonValue;
               // A value with no matching field, such as a cast integer, renders as null.
               return null;
             }
@@ -86,11 +86,11 @@ namespace Lanlafen.Web.Controls
         }
       }
       else if (type.IsEnum) {
-        var enumNames = GetValues(type);
+        var jsonValues = GetValues(type);
         jsonFormatter = v => {
-          object temp;
-          if (enumNames.TryGetValue(v, out temp))
-            return temp;
+          object jsonValue;
+          if (jsonValues.TryGetValue(v, out jsonValue))
+            return jsonValue;
           return null;
         };
       }

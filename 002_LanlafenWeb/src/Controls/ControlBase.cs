@@ -120,8 +120,8 @@ namespace Lanlafen.Web.Controls
       if (manager!=null)
         return manager.CreateControlMethodRequest(this, methodName, args);
       // Requests need a RequestManager on the page; without one this always throws.
-      throw new System.InvalidOperationException(string.Format(
-        "There is no RequestManager on the Page to create requests. Add RequestManager to Page to avoid this error."));
+      throw new System.InvalidOperationException(
+        "There is no RequestManager on the Page to create requests. Add RequestManager to Page to avoid this error.");
     }
     
     /// <summary>
@@ -148,7 +148,7 @@ namespace Lanlafen.Web.Controls
     }
 
     /// <summary>
-    /// Renters destruction section. This method call ClientState.Destroy() to make JS object unavailable.
+    /// Renders destruction section. This method call ClientState.Destroy() to make JS object unavailable.
     /// </summary>
     /// <param name="section">The section.</param>
     public virtual void OnRender(JsDestructionSection section)

@@ -87,7 +87,7 @@ namespace Lanlafen.Web.Controls
     {
       if (page == null)
         throw new ArgumentNullException("page");
-      return (page.Items[typeof (CssManager)] as CssManager);
+      return page.Items[typeof (CssManager)] as CssManager;
     }
   }
 }

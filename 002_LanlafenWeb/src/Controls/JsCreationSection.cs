@@ -84,9 +84,7 @@ namespace Lanlafen.Web.Controls
       items.Add(new JsCreationSectionItem { Renderer = creationScriptRenderer, Rendered = false });
       // The index is the cookie's handle; items are never taken out of the list.
       int index = items.Count - 1;
-      
-      JsCreationSectionCookie cookie = new JsCreationSectionCookie {ScriptSectionItemIndex = index, Section = this};
-      return cookie;
+      return new JsCreationSectionCookie {ScriptSectionItemIndex = index, Section = this};
     }
 
     /// <inheritdoc/>
@@ -94,7 +92,7 @@ namespace Lanlafen.Web.Controls
     {
       base.OnRender(e);
       // Renders every item in add order; items already created on demand are skipped.
-      using (JsScope scope = JsManager.Js.Push(Block))
+      using (JsManager.Js.Push(Block))
         for (int i = 0, count = items.Count; i < count; i++)
           EnsureCreated(i);
     }

@@ -11,9 +11,9 @@ namespace Lanlafen.Web.Controls
   {
     private readonly List<IJsSectionRenderer<JsInitSection>> renderers = new List<IJsSectionRenderer<JsInitSection>>();
 
-    public void Add(IJsSectionRenderer<JsInitSection> section)
+    public void Add(IJsSectionRenderer<JsInitSection> renderer)
     {
-      renderers.Add(section);
+      renderers.Add(renderer);
     }
 
     // Overrides

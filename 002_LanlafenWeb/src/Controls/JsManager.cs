@@ -231,7 +231,7 @@ namespace Lanlafen.Web.Controls
     {
       // Gives each include a distinct key, such as scripRef0 and scripRef1, so ScriptManager keeps
       // all of them.
-      int k = 0;
+      int includeIndex = 0;
       ScriptDependencyTracker tracker = new ScriptDependencyTracker(this);
       for (int i = 0, count = scriptReferences.Count; i < count; i++) {
         tracker.RegisterScript(scriptReferences[i]);
@@ -239,15 +239,15 @@ namespace Lanlafen.Web.Controls
         // returns groups in the order they must load.
         scriptReferences[i].RegisterDependencies(tracker);
       }
-      List<List<string>> list = tracker.ResolveDependencies();
-      foreach (List<string> weight in list) {
+      List<List<string>> groups = tracker.ResolveDependencies();
+      foreach (List<string> group in groups) {
         // On an async postback, scripts go through ScriptManager includes with resolved URLs. On a
         // full load, they become controls in ScriptsContainer.
-        foreach (string s in weight)
+        foreach (string url in group)
           if (ScriptManager.IsInAsyncPostBack)
-            ScriptManager.RegisterClientScriptInclude(Page, GetType(), "scripRef"+(k++), Page.ResolveUrl(s));
+            ScriptManager.RegisterClientScriptInclude(Page, GetType(), "scripRef"+(includeIndex++), Page.ResolveUrl(url));
           else
-            ScriptsContainer.Controls.Add(new ScriptReferenceControl { ScriptUrl = s });
+            ScriptsContainer.Controls.Add(new ScriptReferenceControl { ScriptUrl = url });
       }
       // The startup section is rendered into its own function, which is passed to OnStart. It is
       // prepared separately, before the other sections.

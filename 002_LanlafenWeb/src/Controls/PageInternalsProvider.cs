@@ -69,24 +69,20 @@ namespace Lanlafen.Web.Controls
         Func<object, object> pageRequestManagerGetter = ReflectionUtility.CreatePropertyGetter(pageRequestManagerProperty);
         FieldInfo allPanels = pageRequestManagerProperty.PropertyType.GetField("_allUpdatePanels",
           BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        Func<object, object> _allUpdatePanelsGetter = ReflectionUtility.CreateFieldGetter(allPanels);
+        Func<object, object> allPanelsFieldGetter = ReflectionUtility.CreateFieldGetter(allPanels);
         allUpdatePanelsGetter = arg => {
-          var typedArg = pageRequestManagerGetter.Invoke(arg);
-          if (typedArg!=null) {
-            var result = _allUpdatePanelsGetter.Invoke(typedArg);
-            return result as List<System.Web.UI.UpdatePanel>;
-          }
+          var pageRequestManager = pageRequestManagerGetter.Invoke(arg);
+          if (pageRequestManager!=null)
+            return allPanelsFieldGetter.Invoke(pageRequestManager) as List<System.Web.UI.UpdatePanel>;
           return null;
         };
         FieldInfo updatePanelRequiresUpdateField = pageRequestManagerProperty.PropertyType.GetField("_updatePanelRequiresUpdate",
           BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        Func<object, object> _updatePanelRequiresUpdateFieldGetter = ReflectionUtility.CreateFieldGetter(updatePanelRequiresUpdateField);
+        Func<object, object> updatePanelRequiresUpdateFieldGetter = ReflectionUtility.CreateFieldGetter(updatePanelRequiresUpdateField);
         getUpdatePanelRequiringUpdate = arg => {
-          var typedArg = pageRequestManagerGetter.Invoke(arg);
-          if (typedArg!=null) {
-            var result = _updatePanelRequiresUpdateFieldGetter.Invoke(typedArg);
-            return result as string;
-          }
+          var pageRequestManager = pageRequestManagerGetter.Invoke(arg);
+          if (pageRequestManager!=null)
+            return updatePanelRequiresUpdateFieldGetter.Invoke(pageRequestManager) as string;
           return null;
         };
         var updatePanelRequiresUpdateProperty = typeof (System.Web.UI.UpdatePanel).GetProperty("RequiresUpdate",

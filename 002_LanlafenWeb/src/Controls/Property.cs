@@ -19,8 +19,7 @@ namespace Lanlafen.Web.Controls
     /// </summary>
     public object Merge(object ownValue, object containerValue)
     {
-      TValue result = Merge((TValue)ownValue, (TValue)containerValue);
-      return result;
+      return Merge((TValue)ownValue, (TValue)containerValue);
     }
 
     public void Render(Js js, object value, JsonDeclaration targetConfig)

@@ -16,7 +16,7 @@ namespace Lanlafen.Web.Controls
   public class RequestManager : Control
   {
     private Js js;
-    private JsManager jManager;
+    private JsManager jsManager;
     private string commandFieldName;
     private UpdatePanel updatePanel;
     private System.Web.UI.WebControls.Button updateButton;
@@ -36,7 +36,7 @@ namespace Lanlafen.Web.Controls
     /// </summary>
     public JsManager JsManager
     {
-      get { return jManager ?? (jManager = Lanlafen.Web.Controls.JsManager.GetCurrent(Page)); }
+      get { return jsManager ?? (jsManager = Lanlafen.Web.Controls.JsManager.GetCurrent(Page)); }
     }
 
     /// <summary>
@@ -56,12 +56,12 @@ namespace Lanlafen.Web.Controls
       updateButton.ID = "UPDATEBUTTON";
       updateButton.Attributes["style"] = "display:none";
       Controls.Add(updateButton);
-      var t = new AsyncPostBackTrigger();
-      t.EventName = "click";
-      t.ControlID = updateButton.ID;
-      updatePanel.Triggers.Add(t);
-      var f = new LiteralControl(string.Format("<input type='hidden' id='{0}' name='{0}'/>", commandFieldName));
-      Controls.Add(f);
+      var trigger = new AsyncPostBackTrigger();
+      trigger.EventName = "click";
+      trigger.ControlID = updateButton.ID;
+      updatePanel.Triggers.Add(trigger);
+      var commandField = new LiteralControl(string.Format("<input type='hidden' id='{0}' name='{0}'/>", commandFieldName));
+      Controls.Add(commandField);
       JsManager.ScriptManager.RegisterAsyncPostBackControl(updateButton);
     }
 
@@ -69,8 +69,7 @@ namespace Lanlafen.Web.Controls
     {
       base.OnInit(e);
       Page.Items.Add(typeof (RequestManager), this);
-      var id = ClientID;
-      commandFieldName = id + "-Command";
+      commandFieldName = ClientID + "-Command";
       Page.LoadComplete += Page_LoadComplete;
     }
 
@@ -114,13 +113,13 @@ namespace Lanlafen.Web.Controls
       if (System.Web.UI.ScriptManager.GetCurrent(Page).IsInAsyncPostBack) {
         return;
       }
-      var b = new Block(Js);
-      using (Js.Push(b)) {
+      var block = new Block(Js);
+      using (Js.Push(block)) {
         var methodInvoker = GetJsInstance();
         methodInvoker["argumentHiddenFieldID"] = Js.Const(commandFieldName);
         methodInvoker["postbackControlID"] = Js.Const(updateButton.ClientID, true);
       }
-      JsManager.ScriptSections.StartupSection.Add(b);
+      JsManager.ScriptSections.StartupSection.Add(block);
     }
 
     /// <summary>
@@ -133,7 +132,7 @@ namespace Lanlafen.Web.Controls
     {
       if (page == null)
         throw new ArgumentNullException("page");
-      return (page.Items[typeof (RequestManager)] as RequestManager);
+      return page.Items[typeof (RequestManager)] as RequestManager;
     }
 
     /// <summary>
@@ -147,16 +146,16 @@ namespace Lanlafen.Web.Controls
         if (!string.IsNullOrEmpty(requestsData))
         {
           requestsData = HttpUtility.HtmlDecode(requestsData);
-          var requestsDictionary = JsManager.JsonSerializer.
+          var requestDictionaries = JsManager.JsonSerializer.
             Deserialize<List<Dictionary<string, string>>>(requestsData);
-          requests = new Request[requestsDictionary.Count];
-          for (int i = 0, count = requestsDictionary.Count; i < count; i++)
+          requests = new Request[requestDictionaries.Count];
+          for (int i = 0, count = requestDictionaries.Count; i < count; i++)
           {
-            var dictionary = requestsDictionary[i];
+            var dictionary = requestDictionaries[i];
             var paramDictionary = new RequestParamDictionary(JsManager.JsonSerializer, dictionary);
-            var t = paramDictionary.Get<string>("target");
+            var requestTarget = paramDictionary.Get<string>("target");
             var requestID = paramDictionary.Get<string>("requestID");
-            requests[i] = new Request(this) {Params = paramDictionary, Target = t, RequestID = requestID};
+            requests[i] = new Request(this) {Params = paramDictionary, Target = requestTarget, RequestID = requestID};
           }
         }
         else
@@ -177,12 +176,12 @@ namespace Lanlafen.Web.Controls
       int complexArgumentIndex = 0;
       var realParams = new object[parameterTypes.Count];
       for (int j = 0, count = parameterTypes.Count; j < count; j++) {
-        Type pType = parameterTypes[j];
-        if (typeof (Request).IsAssignableFrom(pType)) {
+        Type parameterType = parameterTypes[j];
+        if (typeof (Request).IsAssignableFrom(parameterType)) {
           realParams[j] = request;
         }
         else {
-          bool isJsObject = typeof (JsObject).IsAssignableFrom(pType);
+          bool isJsObject = typeof (JsObject).IsAssignableFrom(parameterType);
           string argName;
           if (isJsObject) {
             argName = "Argument" + (complexArgumentIndex ++);
@@ -192,7 +191,7 @@ namespace Lanlafen.Web.Controls
           else {
             argName = "Argument" + (simpleArgumentIndex++);
             if (request.Params.ContainsKey(argName))
-              realParams[j] = request.Params.Get(argName, pType);
+              realParams[j] = request.Params.Get(argName, parameterType);
           }
         }
       }

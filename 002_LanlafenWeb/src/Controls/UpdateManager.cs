@@ -78,12 +78,12 @@ namespace Lanlafen.Web.Controls
         updatedContainers = new List<Control>();
         updatedUpdatePanels = new List<Control>();
         
-        var updateManagers = PageInternalsProvider.GetUpdatedUpdatePanels(ScriptManager);
-        if (updateManagers!=null)
-          for (int i = 0; i < updateManagers.Count; i++) {
-            var value = updateManagers[i];
-            updatedContainers.Add(value);
-            updatedUpdatePanels.Add(value);
+        var updatedPanels = PageInternalsProvider.GetUpdatedUpdatePanels(ScriptManager);
+        if (updatedPanels!=null)
+          for (int i = 0; i < updatedPanels.Count; i++) {
+            var panel = updatedPanels[i];
+            updatedContainers.Add(panel);
+            updatedUpdatePanels.Add(panel);
           }
 
         // Controls passed to EnsureRendered count as updated containers too, even when no update
@@ -93,7 +93,7 @@ namespace Lanlafen.Web.Controls
       }
     }
 
-    internal bool IsProxyTargetRendererd(AsyncRenderingProxy proxy)
+    internal bool IsProxyTargetRendered(AsyncRenderingProxy proxy)
     {
       if (!ScriptManager.IsInAsyncPostBack)
         return true;
@@ -103,10 +103,10 @@ namespace Lanlafen.Web.Controls
       // above one means some other panel is also being updated.
       if (updatedUpdatePanels.Count>1) {
         var current = proxy.InnerControl;
-        var stopper = current.Page;
+        var page = current.Page;
         // Walks up to the page itself. A control that is not on a page would reach a null parent
         // and fail here.
-        for (; current!=stopper; current = current.Parent)
+        for (; current!=page; current = current.Parent)
           if (updatedUpdatePanels.Contains(current))
             return true;
       }
@@ -134,8 +134,8 @@ namespace Lanlafen.Web.Controls
       // else is treated as rendering.
       if (updatedContainers.Count>1) {
         var current = control;
-        var stopper = current.Page;
-        for (; current!=stopper; current = current.Parent)
+        var page = current.Page;
+        for (; current!=page; current = current.Parent)
           if (updatedContainers.Contains(current))
             return true;
       }
@@ -246,19 +246,19 @@ namespace Lanlafen.Web.Controls
 
     public override void Render(PropertyRenderArgs<ControlCollection> args)
     {
-      var contols = args.Value;
+      var controls = args.Value;
       // An empty collection adds no property at all, rather than an empty array.
-      if (contols.Count == 0)
+      if (controls.Count == 0)
         return;
             
       var items = args.Js.Array();
-      for (int i = 0, l = contols.Count; i < l; i++) {
-        var control = contols[i];
+      for (int i = 0, l = controls.Count; i < l; i++) {
+        var control = controls[i];
         var jsObjectAccessor = control as IJsObjectAccessor;
         if (jsObjectAccessor != null)
           jsObjectAccessor.AddTo(items);
         else if (control is ConfigurableControl)
-          items.Add(((ConfigurableControl) (object) control).GetJsInstance());
+          items.Add(((ConfigurableControl) control).GetJsInstance());
       }
             
       // Controls that are neither IJsObjectAccessor nor ConfigurableControl are skipped. If none

@@ -17,7 +17,7 @@ namespace Lanlafen.Web.Forms.UI
       return new ConstCommandArgumentConfig();
     }
 
-    public JsConstCommandArgument GetJsInstance()
+    public new JsConstCommandArgument GetJsInstance()
     {
       return new JsConstCommandArgument(GetJsObjectBase());
     }
