@@ -18,7 +18,7 @@ namespace Lanlafen.Web
     protected override void Render(JavaScriptWriter writer)
     {
       writer.Write("new Date(");
-      writer.Write((double) ((value.ToUniversalTime().Ticks - JsonSerializerConfiguration.DatetimeMinTimeTicks) / 10000L));
+      writer.Write((double) ((value.ToUniversalTime().Ticks - JsonSerializerConfiguration.DatetimeMinTimeTicks) / TimeSpan.TicksPerMillisecond));
       writer.Write(')');
     }
 

@@ -151,13 +151,13 @@ namespace Lanlafen.JsonSerializer
         objectsInUse.Add(o, null);
         // Dictionaries are tested before IEnumerable, which they also implement, so they become
         // JSON objects instead of arrays.
-        IDictionary enumerable = o as IDictionary;
-        if (enumerable != null)
-          return ConvertDictionary(enumerable, depth, objectsInUse);
+        IDictionary dictionary = o as IDictionary;
+        if (dictionary != null)
+          return ConvertDictionary(dictionary, depth, objectsInUse);
 
-        IEnumerable enumerable2 = o as IEnumerable;
-        if (enumerable2 != null)
-          ConvertEnumerable(enumerable2, result, depth, objectsInUse);
+        IEnumerable enumerable = o as IEnumerable;
+        if (enumerable != null)
+          ConvertEnumerable(enumerable, result, depth, objectsInUse);
         else 
           return ConvertCustomObject(o, depth, objectsInUse);
       }
@@ -192,7 +192,7 @@ namespace Lanlafen.JsonSerializer
       // DatetimeMinTimeTicks. One second past it gives 10,000,000 ticks / 10000 = 1000.
       builder.Append("\"\\/Date(");
       builder.Append((datetime.ToUniversalTime().Ticks - 
-        JsonSerializerConfiguration.DatetimeMinTimeTicks) / 10000L);
+        JsonSerializerConfiguration.DatetimeMinTimeTicks) / TimeSpan.TicksPerMillisecond);
       builder.Append(")\\/\"");
       return new JsonToken {
         Value = builder.ToString()
@@ -310,10 +310,10 @@ namespace Lanlafen.JsonSerializer
           // is set. Indexers, whose getter takes parameters, are never written.
           if (configuration.serializeReadOnlyProperties
             || propertyInfo.GetSetMethod() != null) {
-            MethodInfo getMethod2 = propertyInfo.GetGetMethod();
-            if (getMethod2 != null && getMethod2.GetParameters().Length <= 0)
+            MethodInfo getMethod = propertyInfo.GetGetMethod();
+            if (getMethod != null && getMethod.GetParameters().Length <= 0)
               result.TokenItems.Add(ConvertDictionaryPair(propertyInfo.Name,
-                getMethod2.Invoke(o, null), depth, objectsInUse));
+                getMethod.Invoke(o, null), depth, objectsInUse));
           }
         }
       }
@@ -449,7 +449,7 @@ namespace Lanlafen.JsonSerializer
       if (token.Value.StartsWith("/Date(", StringComparison.Ordinal)) {
         Match match = dateRegex.Match(token.Value);
         if (long.TryParse(match.Groups["ticks"].Value, out ticks))
-          return new DateTime(ticks * 10000L
+          return new DateTime(ticks * TimeSpan.TicksPerMillisecond
             + JsonSerializerConfiguration.DatetimeMinTimeTicks, DateTimeKind.Utc).ToLocalTime();
         return token.Value;
       }
@@ -466,16 +466,16 @@ namespace Lanlafen.JsonSerializer
             CultureInfo.InvariantCulture, out ticks))
             return ticks;
         }
-        decimal result;
+        decimal @decimal;
         if (decimal.TryParse(token.Value, NumberStyles.Number,
-          CultureInfo.InvariantCulture, out result))
-          return result;
+          CultureInfo.InvariantCulture, out @decimal))
+          return @decimal;
       }
-      double result2;
+      double @double;
       if (!Double.TryParse(token.Value, NumberStyles.Float,
-        CultureInfo.InvariantCulture, out result2))
+        CultureInfo.InvariantCulture, out @double))
         return token.Value;
-      return result2;
+      return @double;
     }
 
     private bool ConvertListToType(JsonToken token, 
@@ -732,8 +732,7 @@ namespace Lanlafen.JsonSerializer
       }
       else if (typeof(IList).IsAssignableFrom(propertyValue.GetType())) {
         foreach (object item in (IList)value) {
-          object convertedItem = item;
-          ((IList)propertyValue).Add(convertedItem);
+          ((IList)propertyValue).Add(item);
         }
         return true;
       }
@@ -746,8 +745,7 @@ namespace Lanlafen.JsonSerializer
               (ICollectionFactory)Activator.CreateInstance(typeof(CollectionFactory<>).MakeGenericType(genericParamType));
             newCollection.SetCollection(propertyValue);
             foreach (object item in (IEnumerable)value) {
-              object convertedItem = item;
-              newCollection.Add(convertedItem);
+              newCollection.Add(item);
             }
             return true;
           }
@@ -758,18 +756,18 @@ namespace Lanlafen.JsonSerializer
       if (typeof(ICollection).IsAssignableFrom(propertyValue.GetType())) {
         return false;
       }
-      foreach (PropertyInfo I in propertyValue.GetType().GetProperties()) {
-        if ((I.GetIndexParameters().Length != 0)) {
+      foreach (PropertyInfo memberProperty in propertyValue.GetType().GetProperties()) {
+        if (memberProperty.GetIndexParameters().Length != 0) {
           continue;
         }
 
-        object v = I.GetValue(value, null);
-        SetProperty(I, v, propertyValue);
+        object memberValue = memberProperty.GetValue(value, null);
+        SetProperty(memberProperty, memberValue, propertyValue);
       }
-      foreach (FieldInfo I in property.PropertyType.GetFields()) {
-        object v = I.GetValue(value);
-        if (!I.IsInitOnly && !I.IsStatic) {
-          I.SetValue(propertyValue, v);
+      foreach (FieldInfo field in property.PropertyType.GetFields()) {
+        object memberValue = field.GetValue(value);
+        if (!field.IsInitOnly && !field.IsStatic) {
+          field.SetValue(propertyValue, memberValue);
         }
       }
       return true;

@@ -91,16 +91,16 @@ namespace Lanlafen.JsonSerializer
     /// <param name="token">JSON-tocken String.</param>
     private static string SerializeToken(JsonToken token)
     {
-      var serializer = new StringBuilder();
+      var sb = new StringBuilder();
       // Value is checked first. A token with a value is written as a scalar even if it also has
       // items or a list. A token with none of the three is written as an empty string.
       if (token.Value != null)     
-        SerializeTokenValue(token, serializer);      
+        SerializeTokenValue(token, sb);      
       else if (token.TokenItems != null)       
-        SerializeTokenItems(token, serializer);      
+        SerializeTokenItems(token, sb);      
       else if (token.List != null)        
-        SerializeTokenList(token, serializer);                
-      return serializer.ToString();
+        SerializeTokenList(token, sb);                
+      return sb.ToString();
     }
 
     /// <summary>
