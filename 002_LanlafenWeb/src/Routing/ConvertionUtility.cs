@@ -21,11 +21,10 @@ namespace Lanlafen.Web.Routing
     /// <returns>Converted value</returns>
     public static object Convert(this string sourceValue, Type targetType)
     {
-      Type finalType = targetType;
       // Nullable targets get their underlying type, so an empty or null source yields null instead
       // of a conversion error.
-      if (ReflectionUtility.IsNullable(finalType)) {
-        NullableConverter nullableConverter = new NullableConverter(finalType);
+      if (ReflectionUtility.IsNullable(targetType)) {
+        NullableConverter nullableConverter = new NullableConverter(targetType);
         Type underlyingType = nullableConverter.UnderlyingType;
         if (string.IsNullOrEmpty(sourceValue))
           return null;
@@ -40,10 +39,10 @@ namespace Lanlafen.Web.Routing
       else {
         // Non-nullable targets have no empty-string shortcut, so empty input reaches Enum.Parse or
         // ChangeType and is rejected there.
-        if (finalType.IsEnum)
-          return Enum.Parse(finalType, sourceValue);  
+        if (targetType.IsEnum)
+          return Enum.Parse(targetType, sourceValue);  
         else
-          return System.Convert.ChangeType(sourceValue, finalType);
+          return System.Convert.ChangeType(sourceValue, targetType);
       }
     }
   }

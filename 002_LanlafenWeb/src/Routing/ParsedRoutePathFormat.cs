@@ -14,8 +14,8 @@ namespace Lanlafen.Web.Routing
     /// </summary>
     public bool IsEmpty {
       get {
-        var pt = Body as RouteFormatPlainTextNode;
-        if (pt!=null && string.IsNullOrEmpty(pt.Text))
+        var plainText = Body as RouteFormatPlainTextNode;
+        if (plainText!=null && string.IsNullOrEmpty(plainText.Text))
           return true;
         return false;
       }

@@ -62,15 +62,15 @@ namespace Lanlafen.Web.Routing
     /// </summary>
     private RouteFormatNode ParseNode(char? terminal)
     {
-      var acc = new RouteFormatNodeAccumulator();
+      var accumulator = new RouteFormatNodeAccumulator();
       StringBuilder sb = null;
       while (true) {
         var c = Input.MoveNext();
         if (c == terminal) {
           if (sb!=null)
-            acc.Add(new RouteFormatPlainTextNode {Text = sb.ToString()});
+            accumulator.Add(new RouteFormatPlainTextNode {Text = sb.ToString()});
           // An empty group or path yields an empty text node, never null.
-          return acc.GetNode() ?? new RouteFormatPlainTextNode {Text = string.Empty};
+          return accumulator.GetNode() ?? new RouteFormatPlainTextNode {Text = string.Empty};
         }
         // Checked after the terminal test, so running out of input is an error only inside
         // brackets.
@@ -79,16 +79,16 @@ namespace Lanlafen.Web.Routing
         }
         if (c=='{') {
           if (sb!=null)
-            acc.Add(new RouteFormatPlainTextNode {Text = sb.ToString()});
+            accumulator.Add(new RouteFormatPlainTextNode {Text = sb.ToString()});
           var parameterNode = ParseParameter();
-          acc.Add(parameterNode);
+          accumulator.Add(parameterNode);
           sb = null;
         }
         else if (c == '(') {
           if (sb!=null)
-            acc.Add(new RouteFormatPlainTextNode {Text = sb.ToString()});
+            accumulator.Add(new RouteFormatPlainTextNode {Text = sb.ToString()});
           var bracketsNode = ParseBrackets();
-          acc.Add(bracketsNode);
+          accumulator.Add(bracketsNode);
           sb = null;
           // A suffix of '+' or '*' sets the repeat option; any other character is pushed back. At
           // end of input the option keeps its default.

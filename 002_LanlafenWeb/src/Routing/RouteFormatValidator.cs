@@ -10,7 +10,7 @@ namespace Lanlafen.Web.Routing
     /// <summary>
     /// Parameters counted in the current repeating group; -1 outside any.
     /// </summary>
-    private int groupingConstructsParameterValidator = -1;
+    private int groupParameterCount = -1;
 
     public override void Visit(RouteFormatBracketsNode node)
     {
@@ -19,10 +19,10 @@ namespace Lanlafen.Web.Routing
         case RouteFormatBracketsOption.OneOrMore:
           // Each repeating group starts its own count. The outer count is restored on exit, so
           // nested groups do not affect it.
-          int prevGroupingConstructsParameterValidator = groupingConstructsParameterValidator;
-          groupingConstructsParameterValidator = 0;
+          int outerGroupParameterCount = groupParameterCount;
+          groupParameterCount = 0;
           base.Visit(node);
-          groupingConstructsParameterValidator = prevGroupingConstructsParameterValidator;
+          groupParameterCount = outerGroupParameterCount;
           break;
         default:
           base.Visit(node);
@@ -32,11 +32,11 @@ namespace Lanlafen.Web.Routing
 
     public override void Visit(RouteFormatParameterNode node)
     {
-      if (groupingConstructsParameterValidator == 1) {
+      if (groupParameterCount == 1) {
         throw new InvalidOperationException("Grouping constructs '(...)+' and (...)* should not contain more than one parameter.");
       }
-      if (groupingConstructsParameterValidator >= 0)
-        groupingConstructsParameterValidator++;
+      if (groupParameterCount >= 0)
+        groupParameterCount++;
       base.Visit(node);
     }
   }

@@ -32,7 +32,7 @@ namespace Lanlafen.Web.Routing
     private static RouteRegexNode CreateNode(RouterItem routerItem)
     {
       if (routerItem.SourceRoute.Direction==RouteDirection.ObjectToUrl)
-        return null; // No worces for ObjectToUrl route items
+        return null; // No regex for ObjectToUrl route items
       var node = new RouteRegexNode() {
         RouterItem = routerItem,
         ParsedRouteFormat = routerItem.RouteFormat,
@@ -153,43 +153,43 @@ namespace Lanlafen.Web.Routing
     {
       // Building resolves route sequence
       int resolvedItemsCount = 1;
-      var generator = node;
-      while (generator.Parent!=null) {
-        generator = generator.Parent;
+      var currentNode = node;
+      while (currentNode.Parent!=null) {
+        currentNode = currentNode.Parent;
         resolvedItemsCount++;
       }
       var resolvedItems = new ResolvedRouteItem[resolvedItemsCount];
-      generator = node;
+      currentNode = node;
       int currentResolvedItemIndex = resolvedItemsCount-1;
       var args = new RouteTargetFactoryArgs() {
         Url = url
       };
-      while (generator!=null) {
+      while (currentNode!=null) {
         args.RouteExpressionMatch = match;
-        args.Node = generator;
+        args.Node = currentNode;
         resolvedItems[currentResolvedItemIndex] = new ResolvedRouteItem() {
-          Target = generator.RouterItem.TargetFactoryConfiguration.CreateTarget(args),
-          Route = generator.RouterItem.SourceRoute,
+          Target = currentNode.RouterItem.TargetFactoryConfiguration.CreateTarget(args),
+          Route = currentNode.RouterItem.SourceRoute,
         };
-        generator = generator.Parent;
+        currentNode = currentNode.Parent;
         currentResolvedItemIndex--;
       }
       // A second pass runs after every target exists. Each target is linked to its child and its
       // parent. The leaf has no child and the root has no parent.
       currentResolvedItemIndex = resolvedItemsCount - 1;
-      generator = node;
-      while (generator!=null) {
+      currentNode = node;
+      while (currentNode!=null) {
         if (currentResolvedItemIndex!=resolvedItemsCount-1) {
-          var ci = generator.RouterItem.TargetFactoryConfiguration.SetChildTarget;
-          if (ci!=null)
-            ci(resolvedItems[currentResolvedItemIndex].Target, resolvedItems[currentResolvedItemIndex + 1].Target);
+          var setChildTarget = currentNode.RouterItem.TargetFactoryConfiguration.SetChildTarget;
+          if (setChildTarget!=null)
+            setChildTarget(resolvedItems[currentResolvedItemIndex].Target, resolvedItems[currentResolvedItemIndex + 1].Target);
         }
         if (currentResolvedItemIndex!=0) {
-          var pi = generator.RouterItem.TargetFactoryConfiguration.SetParentTarget;
-          if (pi!=null)
-            pi(resolvedItems[currentResolvedItemIndex].Target, resolvedItems[currentResolvedItemIndex - 1].Target);
+          var setParentTarget = currentNode.RouterItem.TargetFactoryConfiguration.SetParentTarget;
+          if (setParentTarget!=null)
+            setParentTarget(resolvedItems[currentResolvedItemIndex].Target, resolvedItems[currentResolvedItemIndex - 1].Target);
         }
-        generator = generator.Parent;
+        currentNode = currentNode.Parent;
         currentResolvedItemIndex--;
       }
       return new ResolvedRoute(resolvedItems);

@@ -149,12 +149,12 @@ namespace Lanlafen.Web.Routing
         var paramGetter = new RouteUrlParameterGetter {ParameterName = paramInfo.ParameterName};
         result[i] = paramGetter;
 
-        var knowParameter = FindKnownParameter(knownParams, paramInfo.ParameterName);
-        if (knowParameter != null) {
-          if (knowParameter.GetValue != null)
-            paramGetter.GetValue = knowParameter.GetValue;
-          if (knowParameter.GetValues != null)
-            paramGetter.GetValues = knowParameter.GetValues;
+        var knownParameter = FindKnownParameter(knownParams, paramInfo.ParameterName);
+        if (knownParameter != null) {
+          if (knownParameter.GetValue != null)
+            paramGetter.GetValue = knownParameter.GetValue;
+          if (knownParameter.GetValues != null)
+            paramGetter.GetValues = knownParameter.GetValues;
         }
 
         // Array parameters need GetValues and scalar ones need GetValue; a known getter for the
@@ -190,12 +190,12 @@ namespace Lanlafen.Web.Routing
         var paramInfo = parametersCollector.Parameters[i];
         var paramGetter = new RouteUrlParameterGetter {ParameterName = paramInfo.ParameterName};
         result[i] = paramGetter;
-        var knowParameter = FindKnownParameter(knownParams, paramInfo.ParameterName);
-        if (knowParameter != null) {
-          if (knowParameter.GetValue != null)
-            paramGetter.GetValue = target => knowParameter.GetValue((TTarget) target);
-          if (knowParameter.GetValues != null)
-            paramGetter.GetValues = target => knowParameter.GetValues((TTarget)target);
+        var knownParameter = FindKnownParameter(knownParams, paramInfo.ParameterName);
+        if (knownParameter != null) {
+          if (knownParameter.GetValue != null)
+            paramGetter.GetValue = target => knownParameter.GetValue((TTarget) target);
+          if (knownParameter.GetValues != null)
+            paramGetter.GetValues = target => knownParameter.GetValues((TTarget)target);
         }
 
         if (paramInfo.InArray) {
@@ -334,7 +334,7 @@ namespace Lanlafen.Web.Routing
     {
       var setParentTarget = targetFactoryConfig == null ? null : targetFactoryConfig.SetParentTarget;
       if (setParentTarget != null)
-        routerItem.TargetFactoryConfiguration.SetParentTarget = (target, child) => setParentTarget((TTarget) target, child);
+        routerItem.TargetFactoryConfiguration.SetParentTarget = (target, parent) => setParentTarget((TTarget) target, parent);
       else
         routerItem.TargetFactoryConfiguration.SetParentTarget = BuildSetParent(routerItem);
     }
@@ -492,7 +492,7 @@ namespace Lanlafen.Web.Routing
       if (property.PropertyType == typeof (string)) {
         if (property.CanWrite) {
           var setter = property.CreatePropertySetter();
-          return (t, args) => setter(t, args.GetParameterValue(parameterName));
+          return (target, args) => setter(target, args.GetParameterValue(parameterName));
 
         }
         return null;
@@ -500,10 +500,10 @@ namespace Lanlafen.Web.Routing
 
       if (property.CanWrite) {
         var setter = property.CreatePropertySetter();
-        return (t, args) => {
+        return (target, args) => {
           var stringValue = args.GetParameterValue(parameterName);
           if (stringValue != null)
-            setter(t, stringValue.Convert(property.PropertyType));
+            setter(target, stringValue.Convert(property.PropertyType));
         };
       }
       return null;
@@ -519,7 +519,7 @@ namespace Lanlafen.Web.Routing
       if (property.PropertyType == typeof (string[])) {
         if (property.CanWrite) {
           var setter = property.CreatePropertySetter();
-          return (t, args) => setter(t, args.GetParameterValues(parameterName));
+          return (target, args) => setter(target, args.GetParameterValues(parameterName));
         }
         return null;
       }

@@ -18,18 +18,18 @@ namespace Lanlafen.Web.Routing
     public static ParsedUrl ParseUrl(string url, bool clearRedundantSlashes)
     {
       // Example: "//a\b//c/?X=1&y=%20" gives the path "a/b/c" and the query {x: "1", y: " "}.
-      ParserInputString s = new ParserInputString(0, url);
-      string path = ReadPath(s, clearRedundantSlashes);
+      ParserInputString input = new ParserInputString(0, url);
+      string path = ReadPath(input, clearRedundantSlashes);
       HybridDictionary parameters = null;
       // ReadPath has consumed the '?', so the rest is name=value pairs. parameters stays null when
       // there are none.
-      while (s.index<url.Length) {
-        string parameterName = ReadParameterName(s);
+      while (input.index<url.Length) {
+        string parameterName = ReadParameterName(input);
         if (string.IsNullOrEmpty(parameterName)) {
-          ReadParameterValue(s);
+          ReadParameterValue(input);
           continue;
         }
-        string parameterValue = ReadParameterValue(s);
+        string parameterValue = ReadParameterValue(input);
         if (parameters==null)
           parameters = new HybridDictionary();
         // Names are lowercased, so a repeated name in any case keeps the last value.
@@ -38,22 +38,22 @@ namespace Lanlafen.Web.Routing
       return new ParsedUrl() {Path = path, Query = new ParsedQuery(parameters)};
     }
 
-    private static string ReadPath(ParserInputString s, bool clearRedundantSlashes)
+    private static string ReadPath(ParserInputString input, bool clearRedundantSlashes)
     {
       char? current;
       // Leading and trailing slashes are dropped, runs of slashes collapse to one '/', and '\'
       // counts as '/'.
       if (clearRedundantSlashes) {
-        bool needslash = false;
+        bool needSlash = false;
         StringBuilder res = new StringBuilder();
-        while ((current = s.MoveNext())!=null && current !='?') {
+        while ((current = input.MoveNext())!=null && current !='?') {
           if (current == '/' || current=='\\') {
             if (res.Length!=0)
-              needslash = true;
+              needSlash = true;
           } else {
-            if (needslash) {
+            if (needSlash) {
               res.Append('/');
-              needslash = false;
+              needSlash = false;
             }
             res.Append(current.Value);
           }
@@ -63,35 +63,35 @@ namespace Lanlafen.Web.Routing
       else {
         // The path is copied verbatim up to '?'.
         StringBuilder res = new StringBuilder();
-        while ((current = s.MoveNext())!=null && current!='?') {
+        while ((current = input.MoveNext())!=null && current!='?') {
           res.Append(current.Value);
         }
         return res.ToString();
       }
     }
 
-    private static string ReadParameterName(ParserInputString s)
+    private static string ReadParameterName(ParserInputString input)
     {
       StringBuilder name = new StringBuilder();
       char? current;
-      while ((current = s.MoveNext())!=null && current!='=' && current!='&') {
+      while ((current = input.MoveNext())!=null && current!='=' && current!='&') {
         name.Append(current.Value);
       }
       // A name without a value leaves its '&' to be read as the end of an empty value.
       if (current=='&')
-        s.MovePrev();
+        input.MovePrev();
       // Decoding happens after splitting, so an encoded '=' or '&' stays inside the name or value.
       return HttpUtility.UrlDecode(name.ToString());
     }
 
-    private static string ReadParameterValue(ParserInputString s)
+    private static string ReadParameterValue(ParserInputString input)
     {
-      StringBuilder name = new StringBuilder();
+      StringBuilder value = new StringBuilder();
       char? current;
-      while ((current = s.MoveNext())!= null && current!='&') {
-        name.Append(current.Value);
+      while ((current = input.MoveNext())!= null && current!='&') {
+        value.Append(current.Value);
       }
-      return HttpUtility.UrlDecode(name.ToString());
+      return HttpUtility.UrlDecode(value.ToString());
     }
 
   }

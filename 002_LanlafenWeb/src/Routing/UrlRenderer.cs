@@ -25,11 +25,11 @@ namespace Lanlafen.Web.Routing
     /// Creates a new instance of <see cref="UrlRenderer"/> class.
     /// </summary>
     /// <param name="routerNodes">The router root nodes.</param>
-    public static UrlRenderer Create(List<RouterItem> routerNodes)
+    public static UrlRenderer Create(List<RouterItem> routerItems)
     {
       UrlRenderer result = new UrlRenderer();
-      for (int i = 0, count = routerNodes.Count; i<count; i++)
-        result.CreateNode(routerNodes[i]);
+      for (int i = 0, count = routerItems.Count; i<count; i++)
+        result.CreateNode(routerItems[i]);
       result.CreateRenderers();
       return result;
     }
@@ -51,12 +51,10 @@ namespace Lanlafen.Web.Routing
         };
 
       // Resolve constructor
-      Func<object> defaultConstructor;
       // A type without a usable constructor is not an error. Constructor stays null, so the parent
       // walk in GetAllTargets cannot pass this node unless a GetParentTarget is given.
       try {
-        defaultConstructor = routerItem.TargetType.CreateConstructor();
-        node.Constructor = defaultConstructor;
+        node.Constructor = routerItem.TargetType.CreateConstructor();
         }
       catch {}
 
@@ -66,9 +64,9 @@ namespace Lanlafen.Web.Routing
 
       // Resolving children
       for (int i = 0, count = routerItem.Items.Count; i<count; i++) {
-        UrlRendererNode urlRenderer = CreateNode(routerItem.Items[i]);
-        if (urlRenderer!=null)
-          urlRenderer.Parent = node;
+        UrlRendererNode childNode = CreateNode(routerItem.Items[i]);
+        if (childNode!=null)
+          childNode.Parent = node;
       }
       return node;
     }

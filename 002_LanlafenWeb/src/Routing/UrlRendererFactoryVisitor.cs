@@ -31,12 +31,12 @@ namespace Lanlafen.Web.Routing
         || node.Option==RouteFormatBracketsOption.ZeroOrMore) {
         var parentArrayRenderer = CurrentArrayRenderer;
         var parentTarget = Target;
-        var arrayItemRenderer = new ParamArrayUrlRenderer() {
+        var arrayRenderer = new ParamArrayUrlRenderer() {
           Formatters = new List<UrlSegmentRenderer>()
         };
-        Target.Add(arrayItemRenderer);
-        CurrentArrayRenderer = arrayItemRenderer;
-        Target = arrayItemRenderer.Formatters;
+        Target.Add(arrayRenderer);
+        CurrentArrayRenderer = arrayRenderer;
+        Target = arrayRenderer.Formatters;
         base.Visit(node);
         CurrentArrayRenderer = parentArrayRenderer;
         Target = parentTarget;
