@@ -13,14 +13,8 @@ namespace Lanlafen.Web.Scripting
     protected override void Render(JavaScriptWriter writer)
     {
       if (expressionArgs != null) {
-        for (int i = 0, fragmentCount = expressionArgs.Length; i < fragmentCount; i++) {
-          if (i == fragmentCount - 1) {
-            expressionArgs[i].RenderExpression(writer);
-          }
-          else {
-            expressionArgs[i].RenderExpression(writer);
-          }
-        }
+        for (int i = 0; i < expressionArgs.Length; i++)
+          expressionArgs[i].RenderExpression(writer);
       }
     }
 

@@ -192,28 +192,28 @@ namespace Lanlafen.Web.Scripting
     public JsObject NativeExpression(string format, params JsObject[] arguments)
     {
       if (arguments == null || arguments.Length == 0) {
-        NativeExpression js = new NativeExpression(this, format);
-        currentBlock.AddExpression(js);
-        return js;
+        NativeExpression expression = new NativeExpression(this, format);
+        currentBlock.AddExpression(expression);
+        return expression;
       }
       else {
-        FormatExpression js = new FormatExpression(this, format, arguments);
-        currentBlock.AddExpression(js);
-        return js;
+        FormatExpression expression = new FormatExpression(this, format, arguments);
+        currentBlock.AddExpression(expression);
+        return expression;
       }
     }
 
     public JsObject Native(string format, params JsObject[] arguments)
     {
       if (arguments == null || arguments.Length == 0) {
-        NativeExpression js = new NativeExpression(this, format);
-        currentBlock.AddStatement(js);
-        return js;
+        NativeExpression statement = new NativeExpression(this, format);
+        currentBlock.AddStatement(statement);
+        return statement;
       }
       else {
-        FormatExpression js = new FormatExpression(this, format, arguments);
-        currentBlock.AddStatement(js);
-        return js;
+        FormatExpression statement = new FormatExpression(this, format, arguments);
+        currentBlock.AddStatement(statement);
+        return statement;
       }
     }
 
@@ -223,23 +223,23 @@ namespace Lanlafen.Web.Scripting
     /// </summary>
     public JsObject Call(string functionName, params JsObject[] arguments)
     {
-      FunctionCall js = new FunctionCall(this, functionName, arguments);
-      currentBlock.AddStatement(js);
-      return js;
+      FunctionCall call = new FunctionCall(this, functionName, arguments);
+      currentBlock.AddStatement(call);
+      return call;
     }
 
     public JsObject Call(JsObject target, string functionName, params JsObject[] arguments)
     {
-      FunctionCall js = new FunctionCall(this, target, functionName, arguments);
-      currentBlock.AddStatement(js);
-      return js;
+      FunctionCall call = new FunctionCall(this, target, functionName, arguments);
+      currentBlock.AddStatement(call);
+      return call;
     }
 
     public JsObject New(string constructorFunction, params JsObject[] arguments)
     {
-      ConstructorInvocation js = new ConstructorInvocation(this, constructorFunction, arguments);
-      currentBlock.AddStatement(js);
-      return js;
+      ConstructorInvocation invocation = new ConstructorInvocation(this, constructorFunction, arguments);
+      currentBlock.AddStatement(invocation);
+      return invocation;
     }
 
     /// <summary>
@@ -266,9 +266,9 @@ namespace Lanlafen.Web.Scripting
     /// </summary>
     public JsScope OptimizedBlock()
     {
-      Block optimzedBlock = new Block(this);
-      currentScope.Block.AddStatement(optimzedBlock);
-      return Push(optimzedBlock);
+      Block optimizedBlock = new Block(this);
+      currentScope.Block.AddStatement(optimizedBlock);
+      return Push(optimizedBlock);
     }
 
     /// <summary>
@@ -578,11 +578,11 @@ namespace Lanlafen.Web.Scripting
     /// </summary>
     public JsScope Push(Block block)
     {
-      JsScope js = new JsScope(this, block);
-      scopeStack.Push(js);
+      JsScope scope = new JsScope(this, block);
+      scopeStack.Push(scope);
       currentBlock = block;
-      currentScope = js;
-      return js;
+      currentScope = scope;
+      return scope;
     }
   }
 }

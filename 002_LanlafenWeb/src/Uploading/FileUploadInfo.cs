@@ -54,7 +54,7 @@ namespace Lanlafen.Web.Uploading
     /// </summary>
     public int TotalBytes { get; set; }
 
-    private static string GetSessionID(string uploadID)
+    private static string GetApplicationKey(string uploadID)
     {
       return "Lanlafen.Upload:" + uploadID;
     }
@@ -68,7 +68,7 @@ namespace Lanlafen.Web.Uploading
     {
       // Stored in Application state, which all sessions and requests share, so upload ids must be
       // unique across users; an entry with the same id is replaced.
-      context.Application[GetSessionID(uploadInfo.UploadID)] = uploadInfo;
+      context.Application[GetApplicationKey(uploadInfo.UploadID)] = uploadInfo;
     }
 
     /// <summary>
@@ -82,7 +82,7 @@ namespace Lanlafen.Web.Uploading
       if (uploadID==null)
         return null;
       // A missing entry, or one of another type, yields null.
-      return context.Application[GetSessionID(uploadID)] as FileUploadInfo;
+      return context.Application[GetApplicationKey(uploadID)] as FileUploadInfo;
     }
 
     /// <summary>
